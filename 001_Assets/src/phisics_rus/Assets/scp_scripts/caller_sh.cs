@@ -1,0 +1,700 @@
+using System.Xml.Serialization;
+using UnityEngine;
+
+public class particler : MonoBehaviour
+{
+    public ParticleSystem prs;
+    public ParticleSystem.Particle[] pcls;
+    public Vector3 ppos;
+    public int p_tp;
+    public int p_cnt;
+    public float lf_tm;
+    public int instr;
+    public bool is_checked;
+
+    public static particler create(Vector3 pos, int typ, int cnt, float lt)
+    {
+        GameObject gameObject = new GameObject();
+        gameObject.transform.parent = entity.amb_onlevel.transform;
+        gameObject.transform.localPosition = new Vector3(-555f, -555f, 0f);
+        particler particler = gameObject.AddComponent<particler>();
+        particler.ppos = pos;
+        particler.init_par(typ, cnt, lt);
+        return particler;
+    }
+
+    public void init_par(int typ, int cnt, float lt)
+    {
+        string str = string.Empty;
+        switch (typ)
+        {
+            case 0:
+                str = "par_gumparts";
+                break;
+            case 1:
+                str = "par_fog";
+                break;
+            case 2:
+                str = "par_gumcoal0_parts";
+                break;
+            case 3:
+                str = "par_gumcoal1_smoke";
+                break;
+            case 4:
+                str = "par_dust";
+                break;
+            case 5:
+                str = "par_gumparts_full";
+                break;
+            case 6:
+                str = "par_coinpar";
+                break;
+            case 7:
+                str = "par_magic_meat";
+                break;
+            case 8:
+                str = "par_drops_a";
+                break;
+            case 9:
+                str = "par_drops_b";
+                break;
+            case 10:
+                str = "par_drops_a_stat";
+                break;
+            case 11:
+                str = "par_drops_a_stat1";
+                break;
+        }
+
+        GameObject gameObject = Object.Instantiate(Resources.Load("objs/_particles/" + str)) as
+                                    GameObject;
+        if (!gameObject)
+        {
+            print("!no particle " + str);
+        }
+
+        gameObject.transform.parent = base.transform;
+        gameObject.transform.localPosition = new Vector3(0f,
+                                                         0f,
+                                                         0f);
+        prs = gameObject.GetComponent<ParticleSystem>();
+        instr = cnt;
+        p_tp = typ;
+        pcls = new ParticleSystem.Particle[100];
+        lf_tm = lt;
+        Update();
+        is_checked = false;
+    }
+
+    public void gen(int _cnt)
+    {
+        prs.Emit(_cnt);
+        Update();
+    }
+
+    public void make_layer(int _lr)
+    {
+        base.gameObject.layer = 12;
+        prs.gameObject.layer = 12;
+    }
+
+    private void Update()
+    {
+        float deltaTime = Time.deltaTime;
+        if (instr > 0)
+        {
+            prs.Emit(instr);
+            instr = 0;
+        }
+
+        if (!is_checked)
+        {
+            p_cnt = prs.GetParticles(pcls);
+            if (p_cnt > 0)
+            {
+                Vector3 position = prs.transform.position;
+                for (int num = 0; num < p_cnt; num++)
+                {
+                    Vector3 position2 = pcls[num].position;
+                    pcls[num].position = ppos;
+                    position2 = pcls[num].velocity;
+                    pcls[num].velocity = new Vector3(position2.x, position2.y, 0f);
+                }
+
+                prs.SetParticles(pcls, p_cnt);
+                is_checked = true;
+            }
+        }
+
+        if (lf_tm < 999f)
+        {
+            lf_tm -= deltaTime;
+            if (lf_tm <= 0f)
+            {
+                Object.Destroy(base.gameObject);
+            }
+        }
+    }
+
+}
+
+public class rotator : MonoBehaviour
+{
+    public float svel;
+    public float shei;
+    public Vector3 osz;
+    public float sz_tm;
+    public float rvel = 1f;
+
+    private void Start()
+    {
+        osz = base.transform.localScale;
+    }
+
+    private void Update()
+    {
+        float deltaTime = Time.deltaTime;
+        if (deltaTime == 0f)
+        {
+            deltaTime = world.stat_dt * 0.3f;
+        }
+
+        if (rvel != 0f)
+        {
+            float num = base.transform.eulerAngles.z;
+            num += deltaTime * rvel;
+            base.transform.eulerAngles = new Vector3(0f, 0f, num);
+        }
+
+        if (svel != 0f)
+        {
+            sz_tm += deltaTime * svel;
+            float num2 = 1f + Mathf.Sin(sz_tm) * shei;
+            base.transform.localScale = osz * num2;
+        }
+    }
+}
+
+public class show_glogo : MonoBehaviour
+{
+    public static show_glogo w;
+    public atlas al_wr0;
+    public atlas al_wr1;
+    public atlas al_wr2;
+    public Transform bg_go;
+    public atlas al_coin;
+    public atlas atl_blink;
+    public float d_sin;
+    public float blink_tm;
+    public int blink_cr;
+
+
+    public static void create()
+    {
+        GameObject gameObject = new GameObject();
+        gameObject.name = "show_glogo";
+        gameObject.transform.parent = entity.amb_onlevel.transform;
+        gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
+        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+        w = gameObject.AddComponent<show_glogo>();
+        w.init();
+    }
+
+
+    public static void clear()
+    {
+        if ((bool)w)
+        {
+            Destroy(w.gameObject);
+            w = null;
+        }
+    }
+
+
+    private void init()
+    {
+        Vector3 a = new Vector3(4.7f, 7.8f, -0.1f);
+        Vector3 vector = new Vector3(2f, 13.4f, 1f);
+        if (texpack.is_iPh5)
+        {
+            a = new Vector3(5.44f, 9.8f, -0.1f);
+            vector = new Vector3(2.74f, 15.4f, 1f);
+        }
+        else if (texpack.is_iPhone || texpack.is_android)
+        {
+            a = new Vector3(5.47f, 7.8f, -0.1f);
+            vector = new Vector3(2.77f, 13.4f, 1f);
+        }
+        else if (world.is_mac)
+        {
+            a = new Vector3(5.9f, 8.9f, -0.1f);
+            vector = new Vector3(3.05f, 14.9f, 1f);
+        }
+
+        int u = texpack.tu_byname("logo_p0");
+        al_wr0 = atlas.create_single(base.transform,
+                                     u,
+                                     new Vector2(1f, 1f),
+                                     new Vector2(1f, 0f));
+        al_wr0.crop_atlesset(new Vector4(0f, 0f, -1f, 0f));
+        al_wr0.transform.localPosition = a;
+        int u2 = texpack.tu_byname("logo_p1");
+        al_wr1 = atlas.create_single(base.transform, u2,
+                                     new Vector2(1f, 1f),
+                                     new Vector2(0f, 0f));
+        al_wr1.crop_atlesset(new Vector4(1f, 0f, 0f, 0f));
+        al_wr1.transform.localPosition = a + new Vector3(-0.03f, 0f, 0f);
+        bg_go = new GameObject().transform;
+        bg_go.gameObject.name = "coin";
+        bg_go.parent = base.transform;
+        bg_go.position = vector;
+        bg_go.localScale = new Vector3(1f, 1f, 1f);
+        int u3 = texpack.tu_byname("candy_80x80");
+        al_coin = atlas.create_single(bg_go, u3,
+                                      new Vector2(3f, 1f),
+                                      new Vector2(0.5f, 0.5f));
+        atlas atlas = atlas.create(bg_go, new Vector3(0f, 0f, 0.1f),
+                                   Resources.Load("tex/objects/candy_particle") as
+                                       Texture2D,
+                                   1);
+        atlas.MulScale(0.39600003f);
+        atlas.make_fullatlas();
+        atlas.SetShader(Shader.Find("Added/Additive"));
+        rotator rotator = atlas.gameObject.AddComponent<rotator>();
+        rotator.rvel = 21f;
+        rotator.svel = 13f;
+        rotator.shei = 0.22f;
+        atl_blink = atlas.create(bg_go, new Vector3(0f, 0f, -0.1f),
+                                 Resources.Load("tex/objects/candy_over_gloss") as
+                                     Texture2D,
+                                 1);
+        atl_blink.MulScale(0.262f);
+        atl_blink.make_atlasset(
+            0,
+            new Vector2(0f, 170f),
+            new Vector2(170f, 170f),
+            new Vector2(3f, 3f),
+            new Vector2(88f, 82f));
+        atl_blink.SetShader(Shader.Find("Added/Additive"));
+    }
+
+
+    private void Update()
+    {
+        float deltaTime = Time.deltaTime;
+        if ((bool)atl_blink)
+        {
+            blink_tm += deltaTime;
+            if (blink_tm > 3f)
+            {
+                blink_tm = -Random.value * 2f;
+            }
+
+            int num = (int)(blink_tm / 0.1f);
+            if (num < 0 || num > 9)
+            {
+                num = 9;
+            }
+
+            if (blink_cr != num)
+            {
+                blink_cr = num;
+                if (blink_cr == 9)
+                {
+                    atl_blink.SetVisible(false);
+                }
+                else
+                {
+                    atl_blink.SetVisible(true);
+                    atl_blink.SetCadr(blink_cr);
+                }
+            }
+
+            d_sin += deltaTime * (0.9f + 0.2f * Random.value);
+            al_coin.transform.eulerAngles = new Vector3(
+                                                        0f,
+                                                        0f,
+                                                        Mathf.Sin(d_sin * 7.6f) * 11.2f);
+        }
+    }
+
+
+}
+
+public class show_landingpage : MonoBehaviour
+{
+    public static show_landingpage w;
+    public int landingpage_ui;
+    public int ccr;
+    public float cr_tm;
+
+
+    public static void create()
+    {
+        if (Application.platform == RuntimePlatform.WindowsEditor ||
+            !world.is_xpromo_inited)
+        {
+            return;
+        }
+
+        int num = 0;
+        print("show landingpage_ui = " + num + " from darkness");
+        if (num != 0)
+        {
+            GameObject gameObject = new GameObject();
+            gameObject.name = "show_landingpage";
+            gameObject.transform.parent = control.w.gui_place;
+            gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
+            w = gameObject.AddComponent<show_landingpage>();
+            w.landingpage_ui = num;
+            w.ccr = 0;
+            w.cr_tm = 0f;
+        }
+    }
+
+
+    public static bool touch_behaviour()
+    {
+        if (!w)
+        {
+            return false;
+        }
+
+        return true;
+    }
+
+
+    public static void rebuild_view()
+    {
+    }
+
+
+    public static bool is_exist()
+    {
+        bool result = false;
+        if ((bool)w)
+        {
+            result = (w.landingpage_ui != 0);
+        }
+
+        return result;
+    }
+
+
+    public static bool is_shown()
+    {
+        return false;
+    }
+
+
+    private void OnGUI()
+    {
+    }
+
+
+}
+
+public class show_screenjelly : MonoBehaviour
+{
+    public static show_screenjelly w;
+    public atlas[] al_top;
+    public atlas al_bottom;
+    public int c_cr;
+    public float tm;
+    public int c_phase;
+    public static int id_from;
+    public static int id_to;
+    public static float tm_updown = 0.4f;
+
+
+    public static void create()
+    {
+        GameObject gameObject = new GameObject();
+        gameObject.name = "show_screenjelly";
+        gameObject.transform.parent = control.w.gui_place;
+        gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
+        w = gameObject.AddComponent<show_screenjelly>();
+        w.init();
+    }
+
+
+    public static void delete()
+    {
+        if ((bool)w)
+        {
+            Destroy(w.gameObject);
+        }
+
+        w = null;
+    }
+
+
+    private void init()
+    {
+        c_cr = 0;
+        tm = 0f;
+        c_phase = 0;
+        id_from = 0;
+        id_to = 0;
+        int num = 4;
+        al_top = new atlas[num];
+        for (int i = 0; i < num; i++)
+        {
+            string str = "tex/ambient/edge_final_" + (1 + i);
+            al_top[i] = atlas.create(base.transform, new Vector3(0f, 0f, 0f),
+                                     Resources.Load(str) as Texture2D,
+                                     1);
+            al_top[i].make_fullatlas();
+            al_top[i].SetAnchor(new Vector2(0.5f, 0f));
+        }
+
+        al_bottom = atlas.create(base.transform, new Vector3(0f, 0f, 0f),
+                                 Resources.Load("tex/ambient/green_final") as Texture2D,
+                                 1);
+        al_bottom.make_fullatlas();
+        al_bottom.SetAnchor(new Vector2(0.5f, 0f));
+    }
+
+
+    private void Update()
+    {
+        float deltaTime = Time.deltaTime / world.game_timescale;
+        tm += deltaTime;
+        if (tm > tm_updown * 2f)
+        {
+            return;
+        }
+
+        if (tm > tm_updown && c_phase == 0)
+        {
+            c_phase = 1;
+        }
+
+        float num = Mathf.Abs(1f - tm / tm_updown);
+    }
+
+
+    public void send_operation(int _op)
+    {
+        switch (id_from)
+        {
+            case 0:
+                break;
+            case 1:
+                break;
+            case 2:
+                break;
+        }
+
+        switch (id_to)
+        {
+            case 0:
+                break;
+            case 1:
+                afterlevel.operate(_op);
+                break;
+            case 2:
+                break;
+        }
+    }
+
+
+}
+
+public class show_warning : MonoBehaviour
+{
+    public static float lifetime0 = 5f;
+    public static float fadetime0 = 0.7f;
+    public Transform al_scull;
+    public Transform al_arrow;
+    public float tm;
+    public float rot;
+
+    public static show_warning create(Vector2 tpn, float trt)
+    {
+        GameObject gameObject = Object.Instantiate(Resources.Load("objs/show_warning")) as
+                                    GameObject;
+        gameObject.transform.parent = entity.amb_onlevel.transform;
+        gameObject.transform.position = tpn;
+        show_warning component = gameObject.GetComponent<show_warning>();
+        component.rot = trt * 3.14159274f / 180f;
+        component.al_arrow.eulerAngles = new Vector3(0f, 0f, trt - 90f);
+        component.Update();
+        return component;
+    }
+
+    private void Update()
+    {
+        tm += Time.deltaTime;
+        float num = 1f + Mathf.Sin(tm * 7.5f) * 0.07f;
+        al_scull.localScale = new Vector3(num, num, 1f);
+        float num2 = 1.8f + Mathf.Abs(Mathf.Sin(tm * 4.2f)) * 0.4f;
+        Vector2 vector = new Vector2(Mathf.Cos(rot),
+                                     Mathf.Sin(rot)) *
+                         num2;
+        al_arrow.localPosition = vector;
+        if (tm > lifetime0)
+        {
+            Object.Destroy(base.gameObject);
+        }
+    }
+
+
+}
+
+public class slide_trace : MonoBehaviour
+{
+    public static float dot_life0 = 0.2f;
+    public int dotcnt0;
+    public Mesh tmesh;
+    public Vector2[] dots;
+    public float[] dlfs;
+    public int d_cnt;
+    public int c_dt;
+
+
+    public static slide_trace create(int dcnt)
+    {
+        GameObject gameObject = new GameObject();
+        gameObject.transform.parent = entity.amb_onlevel.transform;
+        gameObject.transform.position = new Vector3(0f, 0f, 0f);
+        gameObject.name = "slide_trace";
+        gameObject.layer = 12;
+        slide_trace slide_trace = gameObject.AddComponent<slide_trace>();
+        slide_trace.dotcnt0 = dcnt;
+        slide_trace.init();
+        return slide_trace;
+    }
+
+
+    private void init()
+    {
+        dots = new Vector2[dotcnt0];
+        dlfs = new float[dotcnt0];
+        d_cnt = 0;
+        c_dt = 0;
+        MeshRenderer meshRenderer = base.gameObject.AddComponent<MeshRenderer>();
+        meshRenderer.castShadows = false;
+        meshRenderer.receiveShadows = false;
+        meshRenderer.material = new Material(Shader.Find("Added/VertOnly"));
+        tmesh = new Mesh();
+        MeshFilter meshFilter = base.gameObject.AddComponent<MeshFilter>();
+        meshFilter.mesh = tmesh;
+    }
+
+
+    public void clear()
+    {
+        d_cnt = 0;
+    }
+
+
+    public void ins_dot(Vector2 dot)
+    {
+        Vector2 vector = dots[c_dt] - dot;
+        if (vector.x * vector.x + vector.y * vector.y > 0.16000001f)
+        {
+            c_dt = (c_dt + 1) % dotcnt0;
+            dots[c_dt] = dot;
+            dlfs[c_dt] = dot_life0;
+            if (d_cnt < dotcnt0)
+            {
+                d_cnt++;
+            }
+        }
+    }
+
+
+    private void Update()
+    {
+        float deltaTime = Time.deltaTime;
+        Vector3[] newVertices = new Vector3[0];
+        Vector2[] newUV = new Vector2[0];
+        Color[] colors = new Color[0];
+        int[] newTriangles = new int[0];
+        if (d_cnt > 1)
+        {
+            newVertices = new Vector3[d_cnt * 2];
+            newUV = new Vector2[d_cnt * 2];
+            colors = new Color[d_cnt * 2];
+            newTriangles = new int[(d_cnt - 1) * 6];
+            float[] array = new float[d_cnt];
+            float[] array2 = new float[d_cnt];
+            for (int i = 0; i < d_cnt - 1; i++)
+            {
+                int num = (c_dt - i + dotcnt0) % dotcnt0;
+                int num2 = (c_dt - i - 1 + dotcnt0) % dotcnt0;
+                Vector2 vector = dots[num2] - dots[num];
+                array[i] = Mathf.Atan2(vector.y, vector.x);
+            }
+
+            array[d_cnt - 1] = array[d_cnt - 2];
+            for (int i = 1; i < d_cnt; i++)
+            {
+                array2[i] = logic.a_ler(array[i - 1], array[i], 0.5f) +
+                            1.57079637f;
+            }
+
+            array2[0] = array2[1];
+            float num3 = 0f + d_cnt;
+            float num4 = 0f + dotcnt0;
+            float num5 = num3 / num4;
+            for (int i = 0; i < d_cnt; i++)
+            {
+                int num6 = (c_dt - i + dotcnt0) % dotcnt0;
+                float num7 = 0f;
+                if (i != 0)
+                {
+                    num7 = (1f - Mathf.Sin((-1f + i) /
+                                           (-1f + d_cnt) *
+                                           3.14159274f *
+                                           0.5f)) *
+                           (0.13f + 0.18f * num5);
+                }
+
+                int num8 = i * 2;
+                Vector3 vector2 = dots[num6];
+                float num9 = array2[i];
+                Vector3 vector3 = new Vector3(Mathf.Cos(num9),
+                                              Mathf.Sin(num9),
+                                              0f) *
+                                  num7;
+                Debug.DrawLine(vector2, vector2 - vector3 * 2f, Color.red);
+                newVertices[num8] = vector2 - vector3;
+                newVertices[num8 + 1] = vector2 + vector3;
+                newUV[num8] = vector2 - vector3;
+                newUV[num8 + 1] = vector2 + vector3;
+                colors[num8] = new Color(1f, 1f, 1f, 0.8f);
+                colors[num8 + 1] = new Color(1f, 1f, 1f, 0.8f);
+            }
+
+            for (int i = 0; i < d_cnt - 1; i++)
+            {
+                int num10 = i * 2;
+                int num11 = i * 6;
+                newTriangles[num11] = num10;
+                newTriangles[num11 + 1] = num10 + 1;
+                newTriangles[num11 + 2] = num10 + 3;
+                newTriangles[num11 + 3] = num10;
+                newTriangles[num11 + 4] = num10 + 3;
+                newTriangles[num11 + 5] = num10 + 2;
+            }
+        }
+
+        tmesh.Clear();
+        tmesh.vertices = newVertices;
+        tmesh.uv = newUV;
+        tmesh.colors = colors;
+        tmesh.triangles = newTriangles;
+        for (int i = d_cnt - 1; i > -1; i--)
+        {
+            int num12 = (c_dt - i + dotcnt0) % dotcnt0;
+            dlfs[num12] -= deltaTime;
+            if (dlfs[num12] <= 0f)
+            {
+                d_cnt--;
+            }
+        }
+    }
+
+}

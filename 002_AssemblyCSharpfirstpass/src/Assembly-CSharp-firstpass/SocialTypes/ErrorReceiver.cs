@@ -1,0 +1,7 @@
+namespace SocialTypes
+{
+	/// <summary>
+	/// Delegate for OnError.
+	/// </summary>
+	public delegate void ErrorReceiver	(CatchedErrors Error);
+}

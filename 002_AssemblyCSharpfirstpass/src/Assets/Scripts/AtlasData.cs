@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using System.IO;
+
+public class AtlasData
+{
+    public string atlasPath;
+    public AtlasInfo atlasXmlData;
+
+    public static AtlasData LoadAtlasInfo(string atlasFolderPath)
+    {
+        AtlasData newAtlasInfo = null;
+        XmlSerializer serializer = new XmlSerializer(typeof(AtlasInfo));
+       
+        try
+        {
+            TextAsset tmpAsset = Resources.Load(atlasFolderPath, typeof(TextAsset)) as TextAsset;
+            if (tmpAsset == null)
+                return null;
+            byte[] fileContents = tmpAsset.bytes;
+            Stream reader = new MemoryStream(fileContents);
+
+            newAtlasInfo = new AtlasData();
+            newAtlasInfo.atlasPath = atlasFolderPath;
+            newAtlasInfo.atlasXmlData = (AtlasInfo)serializer.Deserialize(reader);
+            reader.Dispose();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError("Load atlas error! " + e.ToString());
+        }
+        return newAtlasInfo;
+    }
+    public AtlasData()
+    {
+    }
+}

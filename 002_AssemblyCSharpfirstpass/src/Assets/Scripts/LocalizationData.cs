@@ -1,0 +1,53 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using System.IO;
+
+[System.Serializable]
+public class Localization
+{
+}
+[System.Serializable]
+[XmlRoot("level")]
+public class LocInfo
+{
+    [XmlElement("str")]
+    public Str[] str;
+}
+[System.Serializable]
+public class Str
+{
+    [XmlAttribute("key")]
+    public string key;
+
+    [XmlAttribute("val")]
+    public string val;
+}
+
+public class LocData
+{
+    public string locPath;
+    public LocInfo locXmlData;
+    
+    public static LocData LoadLoclInfo(string locFolderPath)
+    {
+        LocData newLevelData = null;
+        XmlSerializer serializer = new XmlSerializer(typeof(LocInfo));
+       
+        try
+        {
+            TextAsset tmpAsset = Resources.Load(locFolderPath, typeof(TextAsset)) as TextAsset;
+            byte[] fileContents = tmpAsset.bytes;
+            Stream reader = new MemoryStream(fileContents);
+
+            newLevelData = new LocData();
+            newLevelData.locPath = locFolderPath;
+            newLevelData.locXmlData = (LocInfo)serializer.Deserialize(reader);
+            reader.Dispose();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError("Load level error! " + e.ToString());
+        }
+        return newLevelData;
+    }
+}

@@ -110,7 +110,7 @@ public class wall_circle : entity {
             Vector2 v = new Vector2(Mathf.Cos(ang) * wcr_rad, Mathf.Sin(ang) * wcr_rad * wcr_h);
             float vang = Mathf.Atan2(v.y, v.x) * 180 / Mathf.PI;
             float vmag = v.magnitude;
-            wall wl = (wall)entity.create("wall", ps + v, new Vector2(1f, 1f));
+            wall wl = (wall)entity.create("wall", ps + v, new Vector2(1f, 1f), ac);
             wl.is_wallcircle = true;
             wl.transform.parent = tr_rotator;
             wl.tp = w_type.wall_circle_h;

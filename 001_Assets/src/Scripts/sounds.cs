@@ -7,7 +7,7 @@ public class sounds : MonoBehaviour
 {
     public static sounds w;
 
-    private static snd_bg snd_bg_cur = snd_bg.smusic_no;
+    private static snd_bg snd_bg_cur = snd_bg.smusic_off;
 
     public static bool snd_on = true;
     public static bool mus_on = true;
@@ -373,9 +373,9 @@ public class sounds : MonoBehaviour
         return sss;
     }
 
-    public static void play_bg(snd_bg nbg, float _vl) // проигрывает фоновую музыку (в зависимости от настроек)
+    public static void play_bg(snd_bg nbg, float _vl = 1.0f) // проигрывает фоновую музыку (в зависимости от настроек)
     {
-        if (!mus_on && nbg!= snd_bg.smusic_no)
+        if (!mus_on && nbg!= snd_bg.smusic_off)
             return;
 
         if (nbg !=snd_bg_cur)
@@ -396,7 +396,7 @@ public class sounds : MonoBehaviour
     }
     public static void bg_volume(float _vl)
     {
-        if (snd_bg_cur != snd_bg.smusic_no)
+        if (snd_bg_cur != snd_bg.smusic_off)
         {
             AudioSource sss = sss_by_sndbg(snd_bg_cur);
             sss.volume = _vl;

@@ -99,8 +99,8 @@ public class wtrace : MonoBehaviour
         float[] vds = new float[vcnt - 1];
         for (int p = 0; p < vcnt - 1; p++)
         {
-            Vector2 di = vls[p + 1] - vls[p];
-            vds[p] = di.magnitude;
+            Vector2 dv = vls[p + 1] - vls[p];
+            vds[p] = dv.magnitude;
             vsm += vds[p];
         }
         if (vsm > ulen) vsm = ulen;

@@ -36,7 +36,7 @@ public class atlas : MonoBehaviour
 	public	int	c_cnt;
 
 	
-	public static atlas create( Transform par, Vector3 lpos, Texture2D tex, int al_cnt ) {
+	public static atlas create( Transform par, Vector3 lpos, Texture2D tex = null, int al_cnt = 1 ) {
 		GameObject atl_go = new GameObject();
 		
 		atl_go.name = "atlas";

@@ -219,7 +219,7 @@ public class control : MonoBehaviour {
 	
 	public static void delegate_leave(BaseFunctions.DialogResult result)
     {
-		if (result == BaseFunctions.DialogResult.OK )
+		if (result == BaseFunctions.DialogResult.firstButton )
 		{
 			Application.Quit();
 		}

@@ -84,7 +84,7 @@ public class gbutton : MonoBehaviour {
 		oj_cnt = 0;
 	}
 	
-	public static gbutton make_button(bcn_type btype, menu_funcs bfunc, Vector2 bpos, Transform par, bool bvisible, bool bactive){
+	public static gbutton make_button(bcn_type btype, menu_funcs bfunc, Vector2 bpos, Transform par, bool bvisible, bool bactive = true){
 
 		Debug.Log ("BUTTON CREATED:"+StackTraceUtility.ExtractStackTrace());
 

@@ -282,7 +282,7 @@ public class menus: MonoBehaviour
   {
     BaseFunctions.ShowDialog("Green Jelly", world.string4key("dlg_reset_text"), world.string4key("bt_ok"), world.string4key("bt_cancel"),
       delegate(BaseFunctions.DialogResult result) { 
-      if(result== BaseFunctions.DialogResult.Ok)
+      if(result== BaseFunctions.DialogResult.firstButton)
       {
         print("game reset");
         info_room.clear_rooms();

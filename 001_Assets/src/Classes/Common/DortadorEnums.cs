@@ -160,13 +160,6 @@ public enum ach_n {
 	ache_Inveterate_Looser = 19,
 };
 
-public enum texv_type {
-	tv_opaque,
-	tv_transparent,
-	tv_transparent2tex,
-	tv_additive,
-};
-
 namespace NativeDialogModes{
 	public enum eModes{
 		WEBVIEW_DIALOG_MODE,//Webview

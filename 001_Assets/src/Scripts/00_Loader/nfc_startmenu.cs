@@ -337,13 +337,13 @@ public class nfc_startmenu : MonoBehaviour
 		
 		print("full purchase: " + s_fullpurch);
 		
-		if (callback == SocialTypes.CatchedErrors.ET_produckAlreadyBought || callback == SocialTypes.CatchedErrors.ET_noErrors) {
+		if (callback == SocialTypes.CatchedErrors.Duplication || callback == SocialTypes.CatchedErrors.None) {
 			
 			if (world.is_freemium && s_fullpurch)
 			{
 				print("unlock completion...");
 				
-				if (callback != SocialTypes.CatchedErrors.ET_noErrors)
+				if (callback != SocialTypes.CatchedErrors.None)
 					is_alreadypaid = true;
 				
 				if (!is_silent_purchase)
@@ -368,7 +368,7 @@ public class nfc_startmenu : MonoBehaviour
 			}
 		}
 		
-		if (callback != SocialTypes.CatchedErrors.ET_userCancelled && !is_silent_purchase)
+		if (callback != SocialTypes.CatchedErrors.Cancel && !is_silent_purchase)
 			dialog.showAlert("dlg_purfail_capt", "dlg_purfail_text", "bt_ok");
 		
 		if (w) {

@@ -231,14 +231,14 @@ public class show_glogo : MonoBehaviour
             vector = new Vector3(3.05f, 14.9f, 1f);
         }
 
-        int u = texpack.tu_byname("logo_p0");
+        texunit u = texpack.tu_byname("logo_p0");
         al_wr0 = atlas.create_single(base.transform,
                                      u,
                                      new Vector2(1f, 1f),
                                      new Vector2(1f, 0f));
         al_wr0.crop_atlesset(new Vector4(0f, 0f, -1f, 0f));
         al_wr0.transform.localPosition = a;
-        int u2 = texpack.tu_byname("logo_p1");
+        texunit u2 = texpack.tu_byname("logo_p1");
         al_wr1 = atlas.create_single(base.transform, u2,
                                      new Vector2(1f, 1f),
                                      new Vector2(0f, 0f));
@@ -249,18 +249,18 @@ public class show_glogo : MonoBehaviour
         bg_go.parent = base.transform;
         bg_go.position = vector;
         bg_go.localScale = new Vector3(1f, 1f, 1f);
-        int u3 = texpack.tu_byname("candy_80x80");
+        texunit u3 = texpack.tu_byname("candy_80x80");
         al_coin = atlas.create_single(bg_go, u3,
                                       new Vector2(3f, 1f),
                                       new Vector2(0.5f, 0.5f));
-        atlas atlas = atlas.create(bg_go, new Vector3(0f, 0f, 0.1f),
+        atlas atl_glow = atlas.create(bg_go, new Vector3(0f, 0f, 0.1f),
                                    Resources.Load("tex/objects/candy_particle") as
                                        Texture2D,
                                    1);
-        atlas.MulScale(0.39600003f);
-        atlas.make_fullatlas();
-        atlas.SetShader(Shader.Find("Added/Additive"));
-        rotator rotator = atlas.gameObject.AddComponent<rotator>();
+        atl_glow.MulScale(0.39600003f);
+        atl_glow.make_fullatlas();
+        atl_glow.SetShader(Shader.Find("Added/Additive"));
+        rotator rotator = atl_glow.gameObject.AddComponent<rotator>();
         rotator.rvel = 21f;
         rotator.svel = 13f;
         rotator.shei = 0.22f;

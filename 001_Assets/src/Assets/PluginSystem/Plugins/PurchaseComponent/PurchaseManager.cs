@@ -170,7 +170,7 @@ public class PurchaseManager
 		{
 			if(isItemConsumable)
 			{
-				if(GPPurchaseComponent.PurchaseConsumableItem(productId, newPurchaseDelegate, true) == GPPurchaseComponent.PurchaseStartingResult.NotInicialized)
+				if(GPPurchaseComponent.PurchaseConsumableItem(productId, newPurchaseDelegate, true) == GPPurchaseComponent.PurchaseStartingResult.Error)
 				{
 					newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
 				}
@@ -184,7 +184,7 @@ public class PurchaseManager
 					GPPurchaseComponent.purchaseCompleteReceiver.Invoke(productId);
 					newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionSuccess);
 				}
-				else if(result == GPPurchaseComponent.PurchaseStartingResult.NotInicialized)
+				else if(result == GPPurchaseComponent.PurchaseStartingResult.Error)
 				{
 					newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
 				}
@@ -250,7 +250,7 @@ public class PurchaseManager
 			{				
 				if(isItemConsumable)
 				{
-					if(GPPurchaseComponent.PurchaseConsumableItem(productId, newPurchaseDelegate, false) == GPPurchaseComponent.PurchaseStartingResult.NotInicialized)
+					if(GPPurchaseComponent.PurchaseConsumableItem(productId, newPurchaseDelegate, false) == GPPurchaseComponent.PurchaseStartingResult.Error)
 					{
 						newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
 					}
@@ -264,7 +264,7 @@ public class PurchaseManager
 						GPPurchaseComponent.purchaseCompleteReceiver.Invoke(productId);
 						newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionSuccess);
 					}
-					else if(result == GPPurchaseComponent.PurchaseStartingResult.NotInicialized)
+					else if(result == GPPurchaseComponent.PurchaseStartingResult.Error)
 					{
 						newPurchaseDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
 					}

@@ -335,7 +335,7 @@ world.w.gtime = 0;
 
  if ( result == BaseFunctions.DialogResult.secondButton ) BaseFunctions.rateIt();
 
- if ( result == BaseFunctions.DialogResult.Remind || ( texpack.is_android && result == BaseFunctions.DialogResult.secondButton ) )
+ if ( result == BaseFunctions.DialogResult.firstButton || ( texpack.is_android && result == BaseFunctions.DialogResult.secondButton ) )
   {
   PlayerPrefs.SetInt( "is_rated", 1 );
   PlayerPrefs.Save();

@@ -16,7 +16,7 @@ public class AmazonPushComponent : BaseComponentClass {
 		if (Application.platform == RuntimePlatform.Android) {
 			isPluginInicialized = pluginSystemMainClass.CallStatic<bool>("plugin_inicializeComponent",
 			                                                             "com.dortador.pluginsystem.amazonpushcomponent.AmazonPushComponentClass",
-			                                                             gameObject.name,                                                                                "AmazonPushComponentClass",
+			                                                             gameObject.name,                                                                                "AmazonPushReceiver",
 			                                                             PLUGIN_VERSION_CODE);
 			if (isPluginInicialized) {
 				componentClass = new AndroidJavaClass("com.dortador.pluginsystem.amazonpushcomponent.AmazonPushComponentClass");

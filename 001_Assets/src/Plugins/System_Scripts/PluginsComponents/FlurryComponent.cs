@@ -100,6 +100,10 @@ public class FlurryComponent : BaseComponentClass
 		
 		if (instance != null && instance.IsPluginInicialized())
 		{
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				instance.componentClass.CallStatic("plugin_callFlurryTimedEventWithParams", eventName, keysForParameters, valuesForParameters, parameters.Count);
+			}
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 
@@ -121,6 +125,10 @@ public class FlurryComponent : BaseComponentClass
 		
 		if (instance != null && instance.IsPluginInicialized())
 		{
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				instance.componentClass.CallStatic("plugin_endFlurryTimedEventWithParams", eventName, keysForParameters, valuesForParameters, parameters.Count);
+			}
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 

@@ -1,0 +1,167 @@
+using UnityEngine;
+
+public class TStoreComponent : BaseComponentClass
+{
+	public static int PLUGIN_VERSION_CODE = 1;
+
+	public static TStoreComponent instance;
+
+	public static PluginConstants.PurchaseTransactionResultDelegate restoreDelegate;
+	public static PluginConstants.PurchaseTransactionResultDelegate purchaseDelegate;
+	public static PluginConstants.PurchaseCompleteDelegate purchaseCompleteReceiver;
+
+	//The store is reached when the purchase system is enabled
+	public override bool InicializePLuginComponent()
+	{
+		instance = this;
+		isPluginInicialized = false;
+
+		return isPluginInicialized;
+	}
+
+	public static bool EnablePurchaseSystem(string[] existingPurchases, PluginConstants.PurchaseCompleteDelegate purchaseDelegate, PluginConstants.PurchaseTransactionResultDelegate purchaseRestoreDelegate)
+	{
+		if (instance == null)
+		{
+			Debug.Log("Tried call EnablePurchaseSystem but TStoreComponent not added");
+			return false;
+		}
+
+		if (instance.isPluginInicialized)
+		{
+			return true;
+		}
+
+		return instance.EnablePluginSystemInner(existingPurchases, purchaseDelegate, purchaseRestoreDelegate);
+	}
+
+	bool EnablePluginSystemInner(string[] existingPurchases, PluginConstants.PurchaseCompleteDelegate purchaseDelegate, PluginConstants.PurchaseTransactionResultDelegate purchaseRestoreDelegate)
+	{
+		if (purchaseDelegate != null)
+		{
+			purchaseCompleteReceiver = purchaseDelegate;
+		}
+		else
+		{
+			Debug.Log("Error. Purchase delegate can not be null");
+			return false;
+		}
+
+		if (purchaseRestoreDelegate != null)
+		{
+			restoreDelegate = purchaseRestoreDelegate;
+		}
+
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			isPluginInicialized = pluginSystemMainClass.CallStatic<bool>("plugin_inicializeComponent", "com.dortador.pluginsystem.tstorecomponent.TStoreComponentClass", gameObject.name, "TStoreReceiver", PLUGIN_VERSION_CODE);
+			if (isPluginInicialized)
+			{
+				componentClass = new AndroidJavaClass("com.dortador.pluginsystem.tstorecomponent.TStoreComponentClass");
+				//Ask the store which of the game's products this user owns
+				string[] productIds = existingPurchases ?? new string[0];
+				componentClass.CallStatic("plugin_restorePurchases", productIds, productIds.Length);
+			}
+		}
+
+		return isPluginInicialized;
+	}
+
+	//Message from java code
+	public void CompletedPurchaseReceiver(string purchaseData)
+	{
+		if (purchaseCompleteReceiver != null)
+		{
+			if (PluginParameters.pluginParameters.isDebugBuild)
+			{
+				Debug.Log("Successful purchase " + purchaseData);
+			}
+			purchaseCompleteReceiver(purchaseData);
+		}
+	}
+
+	//Message from java code
+	public void TStoreReceiver(string messageFromJava)
+	{
+		if (PluginParameters.pluginParameters.isDebugBuild)
+		{
+			Debug.Log("Message from T store purchase component " + messageFromJava);
+		}
+
+		if (messageFromJava == "RestoreComplete")
+		{
+			PassResult(ref restoreDelegate, PluginConstants.PurchaseTransactionResult.TransactionSuccess);
+		}
+		else if (messageFromJava == "RestoreFailed")
+		{
+			PassResult(ref restoreDelegate, PluginConstants.PurchaseTransactionResult.TransactionFailed);
+		}
+		else if (messageFromJava == "PurchaseComplete")
+		{
+			PassResult(ref purchaseDelegate, PluginConstants.PurchaseTransactionResult.TransactionSuccess);
+		}
+		else if (messageFromJava == "PurchaseCanceled")
+		{
+			PassResult(ref purchaseDelegate, PluginConstants.PurchaseTransactionResult.TransactionCanceled);
+		}
+		else if (messageFromJava == "PurchaseFailed")
+		{
+			PassResult(ref purchaseDelegate, PluginConstants.PurchaseTransactionResult.TransactionFailed);
+		}
+	}
+
+	static void PassResult(ref PluginConstants.PurchaseTransactionResultDelegate receiver, PluginConstants.PurchaseTransactionResult result)
+	{
+		PluginConstants.PurchaseTransactionResultDelegate call = receiver;
+		receiver = null;
+		if (call != null)
+		{
+			call(result);
+		}
+	}
+
+	public static bool IsPurchaseExist(string purchaseBundleId)
+	{
+		if (instance != null && instance.IsPluginInicialized())
+		{
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				return instance.componentClass.CallStatic<bool>("plugin_isPurchaseExist", purchaseBundleId);
+			}
+		}
+		else
+		{
+			Debug.Log("Tried call IsPurchaseExist but TStoreComponent not initialized");
+		}
+		return false;
+	}
+
+	public static bool StartPurchaseItem(string purchaseBundleId, PluginConstants.PurchaseTransactionResultDelegate newDelegate)
+	{
+		if (instance != null && instance.IsPluginInicialized())
+		{
+			if (newDelegate == null)
+			{
+				Debug.LogWarning("Purchase delegate NOT SETTED");
+				return false;
+			}
+			purchaseDelegate = newDelegate;
+
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				return instance.componentClass.CallStatic<bool>("plugin_purchaseItem", purchaseBundleId);
+			}
+		}
+		else
+		{
+			Debug.Log("Tried call StartPurchaseItem but TStoreComponent not initialized");
+		}
+
+		return false;
+	}
+
+	//Own Awake, so that BaseComponentClass.Awake (the plug-in system start) does not run again for this component
+	void Awake()
+	{
+	}
+}

@@ -171,7 +171,7 @@ public class nfc_startmenu : MonoBehaviour
 		if (PluginParameters.pluginParameters.usedStoreName != PluginConstants.StoreNames.YandexStore && PluginParameters.pluginParameters.usedStoreName != PluginConstants.StoreNames.NokiaXStore)
 		{
 			gb_exit = gbutton.make_button(bcn_type.mm_msc, menu_funcs.mf_exit, new Vector2(0f,0f), control.w.gui_place, true, true);
-			gb_exit.transform.localPosition = new Vector3(1f*10f, 100f, midx);
+			gb_exit.transform.localPosition = new Vector3(1f*10f, topy, midx);
 			gb_exit.make_label(world.string4key("bt_exit"), 0.26f, -0.08f);
 			gb_exit.make_labelshade(new Vector3(22f, 52f, 59f));
 			gb_exit.make_label_bold();

@@ -17,7 +17,7 @@ public class PluginMessageReciever : MonoBehaviour {
     private static bool useServerPurchaseValidation = false;
     private static string serverPurchaseValidationUrl = "http://203.0.113.10/checkpurchase/sandbox_check_service.php";
     
-    private static string URL_GET_TIME = "http://203.0.113.10/time.php";
+    private static string URL_GET_TIME { get { return System.Xml.Linq.XElement.Parse(((TextAsset)Resources.Load("PluginParams/DortadorServerConfig", typeof(TextAsset))).text).Element("URL_GET_TIME").Value; } }
 
     private static string getIosSettingsLanguage()
     {

@@ -128,7 +128,7 @@ public class IosPurchaseComponent : BaseComponentClass
 		
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			//Nothing to initialize
+			isPluginInicialized = true; //Nothing to initialize
 		}
 
 		return isPluginInicialized;
@@ -242,7 +242,7 @@ public class IosPurchaseComponent : BaseComponentClass
 			
 			else if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-
+				instance.IosPurchaseReceiver("PurchaseError"); //StoreKit's answer: no App Store account pays on this player
 				return true;
 			}
 			

@@ -196,12 +196,13 @@ namespace GreenJellyRun
 					if (nm != null && at.arenderer.material.color.a > 0.01f && OnScreen(s))
 						seen.Add(new KeyValuePair<string, Vector2>("atlas  " + nm, s));
 				}
-				mlabel lb = go.GetComponent<mlabel>();
-				if (lb && lb.lb_mesh && lb.stext != "" && lb.lb_rend && lb.lb_rend.enabled && Shown(lb))
+				TextMesh tx = go.GetComponent<TextMesh>();	// an mlabel's text, or a line of the credits
+				MeshRenderer tr = go.GetComponent<MeshRenderer>();
+				if (tx && tx.text != "" && tr && tr.enabled && Shown(tx))
 				{
 					Vector2 s = ToScreen(go.transform.position, go.layer);
-					if (lb.lb_rend.material.color.a > 0.01f && OnScreen(s))
-						seen.Add(new KeyValuePair<string, Vector2>("label  \"" + lb.stext + "\"", s));
+					if (tr.material.color.a > 0.01f && OnScreen(s))
+						seen.Add(new KeyValuePair<string, Vector2>("label  \"" + tx.text + "\"", s));
 				}
 			}
 			for (int i = 0; i < seen.Count; )

@@ -49,6 +49,12 @@ namespace UnityEngine
 
 		public Material(Shader shader) { this.shader = shader; color = Color.white; mainTextureScale = new Vector2(1, 1); }
 
+		public Material(Material source)
+		{
+			name = source.name; shader = source.shader; color = source.color; mainTextureScale = source.mainTextureScale;
+			foreach (KeyValuePair<string, Texture> t in source.textures) textures[t.Key] = t.Value;
+		}
+
 		public Shader shader { get; set; }
 		public Color color { get; set; }
 		public Vector2 mainTextureScale { get; set; }
@@ -71,12 +77,14 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] mats = new Material[0];
+		bool own;	// mats[0] is this renderer's own copy (Unity copies a material set on it when it is first read)
 
 		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
 
-		// Created on first use when none was set.
+		// Created on first use when none was set; a material that was set (and may be shared, as a font's is) is
+		// copied when first read, so that changing it changes this renderer only.
 		public Material material
 		{
 			get
@@ -86,19 +94,22 @@ namespace UnityEngine
 					if (mats.Length == 0) mats = new Material[1];
 					mats[0] = new Material(Shader.Find("Diffuse"));
 				}
+				else if (!own) mats[0] = new Material(mats[0]);
+				own = true;
 				return mats[0];
 			}
 			set
 			{
 				if (mats.Length == 0) mats = new Material[1];
 				mats[0] = value;
+				own = false;
 			}
 		}
 
 		public Material[] materials
 		{
 			get { return (Material[])mats.Clone(); }
-			set { mats = value == null ? new Material[0] : (Material[])value.Clone(); }
+			set { mats = value == null ? new Material[0] : (Material[])value.Clone(); own = false; }
 		}
 
 		// World-space box around the mesh of the object's MeshFilter.

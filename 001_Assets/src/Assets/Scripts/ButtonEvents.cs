@@ -14,20 +14,16 @@ public static class ButtonEvents {
 		Application.OpenURL(url_othergames);
 	}
 
-	// Unlock: the upsell; OK buys the full game in the store, Cancel closes
+	// Unlock: the upsell (dialog.make_choice answers it); OK buys the full game in the store, Cancel closes, Restore restores a purchase
 	public static void InitPurchase() {
 		nfc_startmenu.is_unlock=true;
 		nfc_startmenu.is_upsell_ready=true;
-		BaseFunctions.ShowDialog("Green Jelly", world.string4key("bt_unlock_game"), world.string4key("bt_ok"), world.string4key("bt_cancel"), delegate_upsell);
+		dialog.create(dlg.d_upsell, world.string4key("bt_ok"), world.string4key("bt_cancel"), world.string4key("bt_restore"));
 	}
 
 	// the upsell that the game sends when a free player reaches a level of the full game
 	public static void InitPurchSent() {
 		InitPurchase();
-	}
-
-	static void delegate_upsell(BaseFunctions.DialogResult result) {
-		nfc_startmenu.delegate_upsellpress(result==BaseFunctions.DialogResult.firstButton ? "buy" : "close");
 	}
 
 	// the rate question after a room's last level, answered into afterlevel.delegate_review

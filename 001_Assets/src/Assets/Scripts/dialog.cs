@@ -137,6 +137,9 @@ public class dialog : MonoBehaviour
 			case dlg.d_reset:	
 				lb_txt0 = string.Empty; lb_txt1 = world.string4key("dlg_reset_text");
 				break;
+			case dlg.d_upsell:
+				lb_txt0 = string.Empty; lb_txt1 = world.string4key("bt_unlock_game")+" ";  //extra ending
+				break;
 			case dlg.d_rateit:	
 			string db_str = "mac";
 
@@ -237,6 +240,9 @@ public class dialog : MonoBehaviour
 			afterlevel.w.delegate_review( dr );
 			
 			break;
+			case dlg.d_upsell:
+				nfc_startmenu.delegate_upsellpress( _ch==0 ? "buy" : (_ch==2 ? "unlock" : "close") );
+				break;
 		}
 	}
 	

@@ -121,6 +121,7 @@ public enum dlg {
 	d_none = 0,	
 	d_reset = 1,	
 	d_rateit = 2,
+	d_upsell = 3,
 };
 
 public enum lang {

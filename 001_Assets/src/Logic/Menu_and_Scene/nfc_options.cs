@@ -56,6 +56,7 @@ public class nfc_options : MonoBehaviour {
 				world.is_cheat_levelopen = !world.is_cheat_levelopen;
 				if (world.is_cheat_levelopen) {
 					show_cheatmode();
+					fps_show.create();
 				} else {
 					fps_show.delete();
 					if (world.is_cheat_levelopn_al) {
@@ -144,6 +145,16 @@ public class nfc_options : MonoBehaviour {
 		opt_reset.make_labelshade(new Vector3(192,110,2));
 		opt_reset.make_bll(10);
 		opt_reset.make_showfromzero();
+		start_y = start_y - opt_reset.atl.asize.y - y_gap;
+
+		// CREDITS
+		gb_credit = gbutton.make_button(bcn_type.mm_text, menu_funcs.mf_credits, new Vector2(0,0),
+		                                    control.w.gui_place, true, true);
+		gb_credit.transform.localPosition = new Vector3(10, start_y, center_x);
+		gb_credit.make_label(world.string4key("bt_credits"), 0.26f, 0.15f);
+		gb_credit.make_labelshade(new Vector3(7,88,0));
+		gb_credit.make_bll(10);
+		gb_credit.make_showfromzero();
 
 		// BACK
 		opt_back = gbutton.make_button(bcn_type.prev, menu_funcs.mf_opt_back, new Vector2(1.19f, 0.1f),

@@ -316,7 +316,7 @@ public class nfc_startmenu : MonoBehaviour
 				is_xpromoafterUpsell = false;
 			}
 			
-			if (isworking) {
+			if (isworking && w) {
 				w.al_workround = atlas.create(w.transform, new Vector3(10f, 15f, -20f), Resources.Load("tex/gui/working") as Texture2D, 1);
 				w.al_workround.gameObject.layer = 12;
 				w.al_workround.make_fullatlas();
@@ -368,7 +368,7 @@ public class nfc_startmenu : MonoBehaviour
 			}
 		}
 		
-		if (callback != SocialTypes.CatchedErrors.Cancel && !is_silent_purchase)
+		if (callback != SocialTypes.CatchedErrors.Cancel && !is_silent_purchase && world.is_freemium)
 			dialog.showAlert("dlg_purfail_capt", "dlg_purfail_text", "bt_ok");
 		
 		if (w) {

@@ -149,10 +149,107 @@ namespace GreenJellyRun
 				sw.al_arrow = Make("al_arrow", go.transform).transform;
 			});
 
+			RegisterLevelPrefabs();
+
 			foreach (string p in new[] { "par_gumparts", "par_fog", "par_gumcoal0_parts", "par_gumcoal1_smoke", "par_dust",
 				"par_gumparts_full", "par_coinpar", "par_magic_meat", "par_drops_a", "par_drops_b", "par_drops_a_stat",
 				"par_drops_a_stat1", "par_drops_a_tel" })
 				Player.RegisterPrefab("objs/_particles/" + p, go => go.AddComponent<ParticleSystem>());
+		}
+
+		// The level's prefabs (entity.create, trintakle, jtakle_chain, jujube_body, elcity): each entity's
+		// component with its kind (entity.tp, which the prefab sets), the rigidbodies the tentacles move, and the
+		// parts and atlases their code reads.
+		static void RegisterLevelPrefabs()
+		{
+			Player.RegisterPrefab("objs/_takles/trintakle", go =>
+			{
+				go.AddComponent<Rigidbody>().isKinematic = true;	// the jelly hangs where it starts until a tentacle holds
+				go.AddComponent<trintakle>().tp = w_type.character;
+			});
+			Player.RegisterPrefab("objs/_takles/jtakle", go =>
+			{
+				jtakle jt = go.AddComponent<jtakle>();
+				jt.cnp = new Vector2[0];	// a prefab's serialized array is empty, not null, until make_cnpcalc fills it
+				GameObject bass = Make("jt_bass", go.transform);
+				bass.AddComponent<Rigidbody>().useGravity = false;
+				jt.jt_bass = bass.transform;
+				jt.al_takl = PrefabAtlas("al_takl", go.transform, "_png/char_atl", new Vector2(6, 385), new Vector2(419, 125), new Vector2(1, 1));
+			});
+			Player.RegisterPrefab("objs/_takles/jtakle_chain_b", go =>
+			{
+				jtakle_chain jc = go.AddComponent<jtakle_chain>();
+				jc.trigid = go.AddComponent<Rigidbody>();
+				jc.trigid.useGravity = false;
+			});
+			Player.RegisterPrefab("objs/_takles/trtrail", go => go.AddComponent<TrailRenderer>());
+
+			Player.RegisterPrefab("objs/_entity/wall", go => go.AddComponent<wall>().tp = w_type.wall);
+			Player.RegisterPrefab("objs/_entity/wall_circle", go =>
+			{
+				wall_circle wc = go.AddComponent<wall_circle>();
+				wc.tp = w_type.wall_circle;
+				wc.tr_rotator = Make("rotator", go.transform).transform;
+				wc.ts_circle = Make("circle", go.transform);
+			});
+			Player.RegisterPrefab("objs/_entity/spike", go => go.AddComponent<spike>().tp = w_type.spike);
+			Player.RegisterPrefab("objs/_entity/coin", go =>
+			{
+				coin c = go.AddComponent<coin>();
+				c.tp = w_type.coin;
+				c.tplace = Make("tplace", go.transform);
+			});
+			Player.RegisterPrefab("objs/_entity/finish", go => go.AddComponent<finish>().tp = w_type.finish);
+			Player.RegisterPrefab("objs/_entity/elcity", go => go.AddComponent<elcity>().tp = w_type.elcity);
+			Player.RegisterPrefab("objs/_entity/teleport", go => go.AddComponent<teleport>().tp = w_type.teleport);
+			Player.RegisterPrefab("objs/_entity/batut", go => go.AddComponent<batut>().tp = w_type.batut);
+
+			// the electric line between two holders, and the clock hand
+			Player.RegisterPrefab("objs/_entity/_elcity/elc_gr_elc", go =>
+			{
+				elcity_gr_elc ge = go.AddComponent<elcity_gr_elc>();
+				ge.tr_hold_0 = Make("hold_0", go.transform).transform;
+				ge.tr_hold_0gr = PrefabAtlas("hold_0gr", ge.tr_hold_0, "_png/parts", new Vector2(0, 256), new Vector2(64, 64), new Vector2(1, 1));
+				ge.tr_glow_00 = Glow("glow_00", ge.tr_hold_0);
+				ge.tr_glow_01 = Glow("glow_01", ge.tr_hold_0);
+				ge.tr_hold_1 = Make("hold_1", go.transform).transform;
+				ge.tr_hold_1gr = PrefabAtlas("hold_1gr", ge.tr_hold_1, "_png/parts", new Vector2(0, 256), new Vector2(64, 64), new Vector2(1, 1));
+				ge.tr_glow_10 = Glow("glow_10", ge.tr_hold_1);
+				ge.tr_glow_11 = Glow("glow_11", ge.tr_hold_1);
+				ge.tr_elc_0atl = PrefabAtlas("elc_0", go.transform, "_png/electro_anim_atl", new Vector2(0, 1024), new Vector2(512, 100), new Vector2(2, 5));
+				ge.tr_elc_1atl = PrefabAtlas("elc_1", go.transform, "_png/electro_anim_atl", new Vector2(0, 1024), new Vector2(512, 100), new Vector2(2, 5));
+				ge.tr_elc_0 = ge.tr_elc_0atl.transform;
+				ge.tr_elc_1 = ge.tr_elc_1atl.transform;
+			});
+			Player.RegisterPrefab("objs/_entity/_elcity/elc_gr_clock", go =>
+			{
+				elcity_gr_clock gc = go.AddComponent<elcity_gr_clock>();
+				gc.cl_hold = Make("cl_hold", go.transform).transform;
+				gc.cl_base = Make("cl_base", gc.cl_hold).transform;
+				gc.cl_el = Make("cl_el", gc.cl_hold).transform;
+				gc.cl_circle = Make("cl_circle", go.transform);
+			});
+		}
+
+		// An atlas as a prefab holds it: its texture (under tex/) and one frame set: where it starts, the cell size,
+		// the cells across and down, the anchor in the middle. Its Awake makes it from these.
+		static atlas PrefabAtlas(string name, Transform parent, string tex, Vector2 st, Vector2 csz, Vector2 ssz)
+		{
+			atlas at = Make(name, parent, parent.gameObject.layer).AddComponent<atlas>();
+			at.texture_name = tex;
+			at.resize_atlas(1);
+			at.atl_st[0] = st;
+			at.atl_csz[0] = csz;
+			at.atl_ssz[0] = ssz;
+			at.atl_anc[0] = csz * 0.5f;
+			return at;
+		}
+
+		static Transform Glow(string name, Transform parent)
+		{
+			GameObject go = Make(name, parent);
+			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Added/Additive"));
+			return go.transform;
 		}
 
 		static mlabel Label(string name, Transform parent)

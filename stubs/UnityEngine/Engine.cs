@@ -312,9 +312,10 @@ namespace UnityEngine
 				}
 				foreach (MonoBehaviour mb in snapshot)
 					if (!mb.started && !mb.destroyed) { mb.started = true; Message(mb, "Start"); }
+				// no fixed step while time stands still (Time.timeScale 0), as in Unity
 				foreach (MonoBehaviour mb in snapshot)
-					if (!mb.destroyed) Message(mb, "FixedUpdate");
-				Physics.Step(liveComponents, Time.deltaTime);
+					if (!mb.destroyed && Time.timeScale > 0) Message(mb, "FixedUpdate");
+				if (Time.timeScale > 0) Physics.Step(liveComponents, Time.deltaTime);
 				foreach (MonoBehaviour mb in snapshot)
 					if (!mb.destroyed) Message(mb, "Update");
 				RunCoroutines(false);

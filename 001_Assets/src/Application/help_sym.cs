@@ -76,6 +76,7 @@ public class help_sym : MonoBehaviour {
   }
   
   void Update () {
+    if (w != this) return;
     float qdt = Time.deltaTime;
     
     if (tm0 > 0) {

@@ -171,7 +171,7 @@ public class info_room {
 		
 		
 		if(ltbl.star_cnt < world.w.coinsn) ltbl.star_cnt = world.w.coinsn;
-		if(ltbl.l_time > world.w.g_time) ltbl.l_time = world.w.g_time;
+		if(ltbl.l_time > world.w.g_time || ltbl.l_time == 0) ltbl.l_time = world.w.g_time;
 		if(ltbl.l_score < world.w.pts_04) ltbl.l_score = world.w.pts_04;
 		
 		Debug.Log ("save rooms: "+rn+",  "+rn2);

@@ -170,6 +170,7 @@ public class world : MonoBehaviour {
 		if (cond==world_cond.pre_play) {
 			if (!is_helpmode) {
 				level_num.create();
+				trintakle.w.g_start_activate(1,true);
 			}
 			cond=world_cond.play;
 		}
@@ -198,6 +199,7 @@ public class world : MonoBehaviour {
 		restart_tm=0;
 		final_tm=0;
 		gtime=0;
+		help_sym.Disappear();
 	}
 
 	public void apply_prestart() {

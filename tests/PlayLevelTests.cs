@@ -114,8 +114,8 @@ public class PlayLevelTests : IDisposable
 
 	static int Count(w_type tp) { return entity.objs.Count(e => e && e.tp == tp); }
 
-	// G6: the first level builds its objects; a tentacle shot from the jelly catches the right wall, the jelly
-	// swings through the candies, which fly to the candy panel, and reaches the finish.
+	// G6: the first level builds its objects; after a shot at nothing, a tentacle shot from the jelly catches the
+	// right wall, the jelly swings through the candies, which fly to the candy panel, and reaches the finish.
 	[Fact]
 	public void G6_PlayTheFirstLevel()
 	{
@@ -127,6 +127,7 @@ public class PlayLevelTests : IDisposable
 			Assert.Contains("atlas  " + a, screen);
 		Assert.True(trintakle.w.rigidbody.isKinematic);     // it hangs where it is until a tentacle holds
 
+		game.Input("drag " + At(jelly) + " " + At(new Vector2(10, 4.4f)) + "\nwait 30");   // a shot at nothing
 		Catch(right);
 		Assert.Equal(1, trintakle.w.jt_conn_cnt);
 		Assert.True(((wall)entity.objs.First(e => e && e.tp == w_type.wall)).jconn);

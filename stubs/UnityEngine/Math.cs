@@ -58,6 +58,15 @@ namespace UnityEngine
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+
+		// Unity refuses a non-finite position or velocity: it logs an error and keeps the old value.
+		internal bool Valid(string what, string name)
+		{
+			if (float.IsFinite(x) && float.IsFinite(y) && float.IsFinite(z)) return true;
+			Debug.LogError(what + " assign attempt for '" + name + "' is not valid. Input is " + this);
+			return false;
+		}
+
 		public Vector3 normalized { get { Vector3 v = this; v.Normalize(); return v; } }
 
 		public void Normalize()

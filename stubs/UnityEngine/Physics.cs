@@ -24,7 +24,8 @@ namespace UnityEngine
 
 	public sealed class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
+		Vector3 vel;
+		public Vector3 velocity { get { return vel; } set { if (value.Valid("rigidbody.velocity", name)) vel = value; } }
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public bool isKinematic { get; set; }

@@ -24,7 +24,7 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return parentT == null ? lpos : parentT.World().Apply(lpos); }
-			set { lpos = parentT == null ? value : parentT.World().Inverse(value); }
+			set { if (value.Valid("transform.position", name)) lpos = parentT == null ? value : parentT.World().Inverse(value); }
 		}
 
 		public Vector3 eulerAngles

@@ -110,19 +110,24 @@ public class GameStartTests : IDisposable
 
 	static readonly string[] startMenu = { "Play", "Help & Options", "Exit", "Other games", "Unlock full game" };
 
-	// G1: the logo, then gamescene with the world started and the start menu with its music.
+	// G1: the logo, then gamescene with the world started and the start menu with its music, on each texture pack.
 	[Theory]
-	[InlineData(RuntimePlatform.Android, "g5logo320")]
-	[InlineData(RuntimePlatform.IPhonePlayer, "g5logo960")]
-	public void G1_LogoThenStartMenu(RuntimePlatform platform, string logo)
+	[InlineData(RuntimePlatform.Android, 640, 960, "g5logo320", "andr_hi")]
+	[InlineData(RuntimePlatform.Android, 320, 480, "g5logo320", "andr_lo")]
+	[InlineData(RuntimePlatform.IPhonePlayer, 640, 960, "g5logo960", "iPh2x")]
+	[InlineData(RuntimePlatform.IPhonePlayer, 320, 480, "g5logo480", "iPh")]
+	[InlineData(RuntimePlatform.IPhonePlayer, 768, 1024, "g5logo1024", "iPd")]
+	[InlineData(RuntimePlatform.IPhonePlayer, 1536, 2048, "g5logo2048", "iPd2x")]
+	public void G1_LogoThenStartMenu(RuntimePlatform platform, int width, int height, string logo, string pack)
 	{
-		game.Start(platform);
+		game.Start(platform, width, height);
 		game.Input("wait 1");
 		Assert.Equal(Scenes.First, Player.loadedScene);
 		Assert.Contains("atlas  " + logo, Host.Screen());
 
 		game.Input("wait 90");
 		Assert.Equal(Scenes.Game, Player.loadedScene);
+		Assert.Equal("tex/_tpack/" + pack, texpack.tx_path);
 		Assert.True(texpack.tu_cnt > 0 && info_room.rooms != null && gbutton.buttons != null && BaseFunctions.instance);
 		Assert.True(world.is_freemium);
 		Assert.Equal(startMenu.OrderBy(s => s), Host.VisibleButtons().Select(Host.ButtonText).OrderBy(s => s));

@@ -114,6 +114,7 @@ public class GameStartTests : IDisposable
 	[Theory]
 	[InlineData(RuntimePlatform.Android, 640, 960, "g5logo320", "andr_hi")]
 	[InlineData(RuntimePlatform.Android, 320, 480, "g5logo320", "andr_lo")]
+	[InlineData(RuntimePlatform.WP8Player, 640, 960, "g5logo960", "andr_hi")]
 	[InlineData(RuntimePlatform.IPhonePlayer, 640, 960, "g5logo960", "iPh2x")]
 	[InlineData(RuntimePlatform.IPhonePlayer, 320, 480, "g5logo480", "iPh")]
 	[InlineData(RuntimePlatform.IPhonePlayer, 768, 1024, "g5logo1024", "iPd")]

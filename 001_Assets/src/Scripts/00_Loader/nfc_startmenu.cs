@@ -70,17 +70,6 @@ public class nfc_startmenu : MonoBehaviour
 	{
 		is_xpromoafterUpsell = false;
 
-		if (Application.platform == RuntimePlatform.WP8Player || Application.platform == RuntimePlatform.MetroPlayerARM) {
-			float osxk = 1.875f;
-			atlas ms_l = atlas.create_single(al_backg.transform, texpack.tu_byname("macbg_l"));
-			ms_l.SetAnchor(new Vector2(0f, 0.5f));
-			ms_l.transform.position = new Vector3(-osxk - 80f/3f, 0f, -18f);
-			atlas ms_r = atlas.create_single(al_backg.transform, texpack.tu_byname("macbg_r"));
-			ms_r.SetAnchor(new Vector2(1f, 0.5f));
-			ms_r.transform.position = new Vector3(osxk + 80f/3f, 0f, -18f);
-		}
-
-
 		if (world.is_cheat_levelopen) {
 			level_num l = level_num.create();
 			l.lvt_l.SetText("Build version");
@@ -92,6 +81,16 @@ public class nfc_startmenu : MonoBehaviour
 		al_backg = atlas.create_single(transform, texpack.tu_byname("smenu_back"));
 		al_backg.SetOpaqueShader();
 		al_backg.transform.position = new Vector3(0f, 0f, 1.3f);
+
+		if (Application.platform == RuntimePlatform.WP8Player || Application.platform == RuntimePlatform.MetroPlayerARM) {
+			float osxk = 1.875f;
+			atlas ms_l = atlas.create_single(al_backg.transform, texpack.tu_byname("macbg_l"));
+			ms_l.SetAnchor(new Vector2(0f, 0.5f));
+			ms_l.transform.position = new Vector3(-osxk - 80f/3f, 0f, -18f);
+			atlas ms_r = atlas.create_single(al_backg.transform, texpack.tu_byname("macbg_r"));
+			ms_r.SetAnchor(new Vector2(1f, 0.5f));
+			ms_r.transform.position = new Vector3(osxk + 80f/3f, 0f, -18f);
+		}
 
 
 		show_glogo.create();

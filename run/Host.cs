@@ -35,7 +35,7 @@ namespace GreenJellyRun
 						{
 							Vector2 p1 = new Vector2(Num(a, 1), Num(a, 2));
 							Vector2 p2 = new Vector2(Num(a, 3), Num(a, 4));
-							const int steps = 8;
+							int steps = a.Length > 5 ? Int(a, 5) : 8;
 							Player.SetPointer(p1, true);
 							if (!Wait(1)) return false;
 							for (int i = 1; i <= steps; i++)
@@ -69,7 +69,7 @@ namespace GreenJellyRun
 					case "quit":
 						return false;
 					default:
-						Out.WriteLine("unknown command: " + line.Trim() + "  (wait N | click X Y | drag X1 Y1 X2 Y2 | key Escape|Space | screen | answer N | quit)");
+						Out.WriteLine("unknown command: " + line.Trim() + "  (wait N | click X Y | drag X1 Y1 X2 Y2 [N] | key Escape|Space | screen | answer N | quit)");
 						Out.Flush();
 						return true;
 				}

@@ -14,7 +14,7 @@ public class MenuTests : IDisposable
 	public void Dispose() { game.Dispose(); }
 
 	const string roomCentre = "320 480";	// the room in the middle of the room select
-	const int cheatX = 95, cheatY = 825;	// the cheat spot of the options, (-7.5, 11.5) of the level camera
+	const string cheat = "95 825";	// the cheat spot of the options, (-7.5, 11.5) of the level camera
 
 	void StartMenu()
 	{
@@ -41,15 +41,6 @@ public class MenuTests : IDisposable
 	}
 
 	// Press and keep the finger down for some frames.
-	void Hold(int x, int y, int frames)
-	{
-		Vector2 p = new Vector2(x, y);
-		Player.SetPointer(p, true);
-		Host.Wait(frames);
-		Player.SetPointer(p, false);
-		Host.Wait(1);
-	}
-
 	// A level's progress saved as finishing it saves it.
 	static void Complete(int room, int level, int candies)
 	{
@@ -154,14 +145,14 @@ public class MenuTests : IDisposable
 	{
 		StartMenu();
 		Press("Help & Options");
-		Hold(cheatX, cheatY, 160);
+		game.Input("drag " + cheat + " " + cheat + " 160");
 		game.Input("wait 35");
 		Assert.True(world.is_cheat_levelopen);
 		string screen = Host.Screen();
 		Assert.Contains("label  \"Cheat mode\"", screen);
 		Assert.Contains("label  \"30 fps\"", screen);
 
-		Hold(cheatX, cheatY, 160);
+		game.Input("drag " + cheat + " " + cheat + " 160");
 		Assert.False(world.is_cheat_levelopen);
 		Assert.False(fps_show.w);
 		Assert.DoesNotContain("Cheat mode", Host.Screen());

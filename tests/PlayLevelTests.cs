@@ -411,6 +411,23 @@ public class PlayLevelTests : IDisposable
 		Assert.False(afterlevel.w);
 	}
 
+	// The slingshot: a tentacle pulled from the hanging jelly and held stretches, and its release throws the jelly
+	// away from the pull; a pull let go at once has not stretched and throws nothing.
+	[Theory]
+	[InlineData(8, false)]
+	[InlineData(60, true)]
+	public void HeldPullThrowsTheJelly(int frames, bool thrown)
+	{
+		StartMenu();
+		PlayLevel(-1, 2);
+		Catch(right);
+		game.Input("wait 90");
+		Vector2 p = trintakle.w.transform.position;
+		game.Input("drag " + At(p) + " " + At(p + new Vector2(0, -6)) + " " + frames + "\nwait 10");
+		Assert.Equal(thrown, trintakle.w.jump_vel.y > 0);
+		Assert.Equal(thrown, trintakle.w.transform.position.y > p.y + 3);
+	}
+
 	// A teleport and a trampoline on the way: cut from the wall it swings on (a swipe across its tentacle), the
 	// jelly falls through the teleport and out of its pair above the finish, or bounces off the trampoline to it.
 	[Theory]

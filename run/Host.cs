@@ -221,6 +221,13 @@ namespace GreenJellyRun
 					P(new Vector2(r.x + r.width / 2, r.y + r.height / 2)) + " rect " + P(new Vector2(r.x, r.y)) + "-" +
 					P(new Vector2(r.x + r.width, r.y + r.height)) + (b.b_active ? "" : " (inactive)") + (b.b_freeze_lvl > 0 ? " (frozen)" : ""));
 			}
+			List<string> sounds = new List<string>();
+			foreach (GameObject go in Player.LiveObjects())
+			{
+				AudioSource src = go.GetComponent<AudioSource>();
+				if (src && src.isPlaying) sounds.Add(src.clip.name);
+			}
+			sb.AppendLine("  sounds playing: " + (sounds.Count == 0 ? "none" : string.Join(", ", sounds)));
 			AndroidPlugins.NativeDialog d = AndroidPlugins.Device.dialog;
 			if (d != null)
 			{

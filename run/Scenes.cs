@@ -91,13 +91,17 @@ namespace GreenJellyRun
 			Make("files").AddComponent<files>();
 			Make("dbgr").AddComponent<dbgr>();
 
-			// sounds: an AudioSource for each of its AudioSource fields
+			// sounds: an AudioSource for each of its AudioSource fields, with a blank clip of one second by its name
 			GameObject sndGo = Make("sounds");
 			sounds snd = sndGo.AddComponent<sounds>();
 			foreach (FieldInfo f in typeof(sounds).GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
 				if (f.FieldType == typeof(AudioSource))
-					f.SetValue(snd, Make(f.Name, sndGo.transform).AddComponent<AudioSource>());
+				{
+					AudioSource src = Make(f.Name, sndGo.transform).AddComponent<AudioSource>();
+					src.clip = AudioClip.Create(f.Name, 44100, 1, 44100, false, false);
+					f.SetValue(snd, src);
+				}
 				else if (f.FieldType == typeof(GameObject))
 					f.SetValue(snd, Make(f.Name, sndGo.transform));
 			}

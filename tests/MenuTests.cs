@@ -253,8 +253,8 @@ public class MenuTests : IDisposable
 		Assert.Contains("Levels/room_1/Level_102", game.log.ToString());
 	}
 
-	// G13: the menu music loops on the menus, the level music in the level; sounds pause with the pause menu and
-	// go on after it.
+	// G13: the menu music loops on the menus, the level music in the level (as the screen dump tells); sounds
+	// pause with the pause menu and go on after it.
 	[Fact]
 	public void G13_SoundsFollowTheScreens()
 	{
@@ -262,15 +262,15 @@ public class MenuTests : IDisposable
 		sounds s = sounds.w;
 		Assert.True(new[] { s.smusic_menu, s.smusic_0, s.scan_rotation, s.selcity_clock, s.selcity_work, s.sspike_rotation, s.stimer }.All(a => a.loop));
 		Assert.Equal(0.7f, s.selcity_work.volume);
-		Assert.True(s.smusic_menu.isPlaying);
-		Assert.False(s.smusic_0.isPlaying);
+		Assert.Contains("sounds playing: smusic_menu\n", Host.Screen());
 
 		Press("Play");                                       // the free start: the clip, skipped, then the first level
 		game.Input("key Escape\nwait 30");
 		if (world.w.is_helpmode) game.Input("key Escape\nwait 30");    // its tutorial, if it has one, ended too
 		Assert.Equal(world_cond.play, world.w.cond);
-		Assert.True(s.smusic_0.isPlaying);
-		Assert.False(s.smusic_menu.isPlaying);
+		string playing = Host.Screen().Split('\n').Single(l => l.Contains("sounds playing:"));
+		Assert.Contains("smusic_0", playing);
+		Assert.DoesNotContain("smusic_menu", playing);
 
 		sounds.inc_loop(l_snd.ls_timer);
 		game.Input("key Escape\nwait 2");

@@ -196,16 +196,32 @@ namespace UnityEngine
 		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
 	}
 
+	// A sound with no samples to play: its name and its length only.
+	public sealed class AudioClip : Object
+	{
+		public float length { get; private set; }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+		{
+			return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+		}
+	}
+
 	public sealed class AudioSource : Behaviour
 	{
+		bool playing;
+		float started;
+
+		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool isPlaying { get; private set; }
+		// A looping source plays until it is stopped, another one for its clip's length.
+		public bool isPlaying { get { return playing && clip && (loop || Time.realtimeSinceStartup - started < clip.length); } }
 
-		public void Play() { isPlaying = true; }
-		public void Play(ulong delay) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Play() { playing = true; started = Time.realtimeSinceStartup; }
+		public void Play(ulong delay) { Play(); }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 	}
 
 	public sealed class ParticleSystem : Component

@@ -138,15 +138,17 @@ public class GameStartTests : IDisposable
 		Assert.DoesNotContain("Error", game.log.ToString());
 	}
 
-	// The purchase that nfc_startmenu keeps makes the full version on its own device only.
+	// The purchase that nfc_startmenu keeps makes the full version on its own device only: prefs written by hand
+	// with a made-up device id leave the game free.
 	[Theory]
-	[InlineData("this-device", false)]
-	[InlineData("other-device", true)]
-	public void FullVersionOnlyWithThisDevicesPurchase(string purchasedOn, bool free)
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	public void FullVersionOnlyWithThisDevicesPurchase(bool thisDevice, bool free)
 	{
-		PlayerPrefs.SetString("dev_uid", "this-device");
+		string id = thisDevice ? SystemInfo.deviceUniqueIdentifier : "made-up";
+		PlayerPrefs.SetString("dev_uid", id);
 		PlayerPrefs.SetInt("full_purchased", 1);
-		PlayerPrefs.SetString("full_purchase_devId", logic.crypt_md5(purchasedOn));
+		PlayerPrefs.SetString("full_purchase_devId", logic.crypt_md5(id));
 		PlayerPrefs.Save();
 		game.Start();
 		game.Input("wait 90");

@@ -61,9 +61,8 @@ public class MenuTests : IDisposable
 	// The full game bought on this device, as the purchase saves it.
 	static void BoughtHere()
 	{
-		PlayerPrefs.SetString("dev_uid", "this-device");
 		PlayerPrefs.SetInt("full_purchased", 1);
-		PlayerPrefs.SetString("full_purchase_devId", logic.crypt_md5("this-device"));
+		PlayerPrefs.SetString("full_purchase_devId", logic.crypt_md5(SystemInfo.deviceUniqueIdentifier));
 	}
 
 	static List<gbutton> LevelButtons()

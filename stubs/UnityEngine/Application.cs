@@ -80,6 +80,21 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string graphicsDeviceName { get { return "Green Jelly stand-in graphics device"; } }
+
+		// The device's own id: made once and kept in the data folder, in a file of its own apart from PlayerPrefs.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string file = Path.Combine(Application.persistentDataPath, "device_id.txt");
+				if (!File.Exists(file))
+				{
+					Directory.CreateDirectory(Application.persistentDataPath);
+					File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+				}
+				return File.ReadAllText(file);
+			}
+		}
 	}
 
 	// Writes to Player.log, one line per message.

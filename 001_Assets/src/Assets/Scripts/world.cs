@@ -258,15 +258,9 @@ public class world : MonoBehaviour {
 		return new Vector2(lv-r1_freelevel,0);
 	}
 
-	// this device (install): an id made once and kept
+	// this device's id
 	public static string id_string() {
-		string uid=PlayerPrefs.GetString("dev_uid",string.Empty);
-		if (uid==string.Empty) {
-			uid=System.Guid.NewGuid().ToString("N");
-			PlayerPrefs.SetString("dev_uid",uid);
-			PlayerPrefs.Save();
-		}
-		return uid;
+		return SystemInfo.deviceUniqueIdentifier;
 	}
 
 	// ----------------------- SCREEN -----------------------

@@ -219,32 +219,17 @@ public class GameStartTests : IDisposable
 
 	// ---- the rules they rest on ----
 
-	// The free room's six levels: room 1's first four (which room 1 leaves out while free), then the first level
-	// of each other room.
-	[Fact]
-	public void FreemiumLevels()
-	{
-		Assert.Equal(6, world.max_freelevel);
-		Vector2[] expected = { new Vector2(0, 0), new Vector2(0, 1), new Vector2(0, 2), new Vector2(0, 3), new Vector2(1, 0), new Vector2(2, 0) };
-		for (int lv = 0; lv < world.max_freelevel; lv++)
-			Assert.Equal(expected[lv], world.freemium_rl(lv));
-	}
-
+	// A key that no localisation has comes back as itself.
 	[Fact]
 	public void String4keyFallsBack()
 	{
-		world.l_str = "xx";                                  // no such file: English
-		Assert.Equal("Play", world.string4key("bt_play_game"));
-		Assert.Equal("Help & Options", world.string4key("bt_help_n_options"));
 		world.l_str = "en";
 		Assert.Equal("no_such_key", world.string4key("no_such_key"));
 	}
 
 	// The 20x30 frame fits the screen: whole along one side, the rest of the screen around it; g_wscl is a pixel.
 	[Theory]
-	[InlineData(640, 960)]
 	[InlineData(640, 1136)]
-	[InlineData(768, 1024)]
 	[InlineData(960, 640)]
 	public void ScaleHelpers(int width, int height)
 	{

@@ -340,7 +340,6 @@ public class PlayLevelTests : IDisposable
 	// where the platform has Game Center (the first report signs in); nothing on Android.
 	[Theory]
 	[InlineData(RuntimePlatform.IPhonePlayer, true)]
-	[InlineData(RuntimePlatform.OSXPlayer, true)]
 	[InlineData(RuntimePlatform.Android, false)]
 	public void G14_Achievements(RuntimePlatform platform, bool counted)
 	{

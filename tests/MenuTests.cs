@@ -40,7 +40,6 @@ public class MenuTests : IDisposable
 		game.Input("wait 10");
 	}
 
-	// Press and keep the finger down for some frames.
 	// A level's progress saved as finishing it saves it.
 	static void Complete(int room, int level, int candies)
 	{

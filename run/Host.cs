@@ -74,7 +74,7 @@ namespace GreenJellyRun
 						return true;
 				}
 			}
-			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
 			{
 				Out.WriteLine("bad command: " + line.Trim() + " (" + e.Message + ")");
 				Out.Flush();

@@ -59,11 +59,11 @@ public class DataLoadingTests : IDisposable
 		File.WriteAllText(Path.Combine(dir, "Resources", "broken.xml"), "<level><info br_l=\"x\"");
 		Player.dataPath = dir;
 
-		Assert.Null(LevelData.LoadLevelInfo("broken").levelXmlData);
+		Assert.Null(LevelData.LoadLevelInfo("broken"));
 		Assert.Contains("Load level error!", log.ToString());
-		Assert.Null(AtlasData.LoadAtlasInfo("broken").atlasXmlData);
+		Assert.Null(AtlasData.LoadAtlasInfo("broken"));
 		Assert.Contains("Load atlas error!", log.ToString());
-		Assert.Null(LocData.LoadLoclInfo("broken").locXmlData);
+		Assert.Null(LocData.LoadLoclInfo("broken"));
 		Directory.Delete(dir, true);
 	}
 

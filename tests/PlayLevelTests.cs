@@ -449,4 +449,14 @@ public class PlayLevelTests : IDisposable
 			WaitFor(() => trintakle.w.jbody.c_anm == cmpr_anim.a_batut);
 		WaitFor(() => world.w.cond == world_cond.pre_final);
 	}
+
+	// Where the jelly's path crosses a trampoline or an electric line, also when the path is vertical; a point
+	// set's bounds as a rectangle.
+	[Fact]
+	public void CrossingPointAndBounds()
+	{
+		Assert.Equal(new Vector2(1, 2), logic.intersect_pos(new Vector2(0, 2), new Vector2(4, 2), new Vector2(1, 5), new Vector2(1, -1)));
+		Rect r = logic.lrbt(new[] { new Vector2(2, 3), new Vector2(5, 7) });
+		Assert.Equal(new[] { 2f, 3f, 3f, 4f }, new[] { r.x, r.y, r.width, r.height });
+	}
 }

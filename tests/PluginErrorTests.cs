@@ -44,4 +44,17 @@ public class PluginErrorTests : PluginTestBase
 		Player.Frame();
 		Assert.Equal(BaseFunctions.DialogResult.secondButton, pressed);
 	}
+
+	// No plug-in settings at all: every component is listed, off, and the iPhone starts them all as it does with
+	// the settings file.
+	[Fact]
+	public void MissingPluginConfigListsEveryComponentOff()
+	{
+		Player.dataPath = Directory.CreateDirectory(NewFolder()).FullName;
+		GameObject system = Boot(RuntimePlatform.IPhonePlayer);
+		Assert.Contains("No parameters file /Resources/PluginParams/plugin_config.xml", log.ToString());
+		Assert.Equal((int)PluginParameters.ComponentNames.ComponentsCount, PluginParameters.pluginParameters.enabledPlugins.FindAll(e => !e).Count);
+		Assert.True(system.GetComponent<BaseFunctions>());
+		Assert.True(system.GetComponent<DortadorServerComponent>());
+	}
 }

@@ -202,6 +202,16 @@ public class PluginSystemTests : PluginTestBase
 		Player.Frame();
 		Assert.Equal(3, PlayerPrefs.GetInt("RateShowCount", 0));
 		Assert.Contains("market://details?id=com.dortador.greenjelly", Player.openedUrls);
+		// "Later" three times: the prompt is not shown a fourth time.
+		PlayerPrefs.SetInt("RateShowCount", 0);
+		for (int i = 0; i < 3; i++)
+		{
+			PluginMessageReciever.askUserAboutRateGame();
+			Assert.True(Device.Answer(1));
+			Player.Frame();
+		}
+		PluginMessageReciever.askUserAboutRateGame();
+		Assert.Null(Device.dialog);
 	}
 
 	[Fact]
@@ -261,5 +271,17 @@ public class PluginSystemTests : PluginTestBase
 		Assert.Equal(Screen.width, (int)maker.GetField("width").GetValue(added));
 		string name = (string)maker.GetMethod("ScreenShotName").Invoke(null, new object[] { 1024, 768 });
 		Assert.Matches(@"/screen_1024x768_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d\.png$", name);
+	}
+
+	// Work handed to the app thread runs on the next frame, all of it.
+	[Fact]
+	public void EveryActionHandedToTheAppThreadRuns()
+	{
+		Boot(RuntimePlatform.Android);
+		List<int> ran = new List<int>();
+		BaseFunctions.InvokeOnAppThread(() => ran.Add(1));
+		BaseFunctions.InvokeOnAppThread(() => ran.Add(2));
+		Player.Frame();
+		Assert.Equal(new[] { 1, 2 }, ran);
 	}
 }

@@ -24,7 +24,7 @@ public class UnlockTests : IDisposable
 		game.Click(game.Button("Unlock full game"));
 		Assert.Equal(dlg.d_upsell, dialog.current());
 		Assert.Equal(upsell, Shown());
-		Assert.Contains("label  \"Unlock full game\" at", Host.Screen());
+		Assert.Contains("label  \"Unlock full game \" at", Host.Screen());   // the text keeps its padding space
 	}
 
 	// The start menu is back with its buttons working: Unlock while the game is free, none when it is full.

@@ -102,6 +102,7 @@ public class acheivement : MonoBehaviour {
     public static void auth_result(bool success) {
         if(success) {
             Debug.Log("Authent successfully: " + Social.localUser.userName + " id: " + Social.localUser.id + " is_underage: " + Social.localUser.underage);
+            if(is_tryacheivement) { is_tryacheivement = false; acheive(tryacheivement_nm); }
         } else {
             Debug.Log("GC Failed to authent");
         }

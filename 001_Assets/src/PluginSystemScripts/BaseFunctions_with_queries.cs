@@ -495,13 +495,14 @@ public class BaseFunctions : BaseComponentClass{
 
 	static bool needInvokeOnAppThread = false;
 	static Action actionToInvoke;
+	static readonly object invokeLock = new object();
 	public static void InvokeOnAppThread(Action action)
 	{
-		if (!needInvokeOnAppThread) {
-			actionToInvoke = action;
-		}
+		lock (invokeLock) {
+			actionToInvoke += action;
 		
-		needInvokeOnAppThread = true;
+			needInvokeOnAppThread = true;
+		}
 	}
 
 	public static void rateIt()
@@ -537,13 +538,16 @@ public class BaseFunctions : BaseComponentClass{
 	{
 		
 		if (needInvokeOnAppThread) {
-			needInvokeOnAppThread = false;
-
-			if (actionToInvoke != null) {
-				actionToInvoke();
+			Action action;
+			lock (invokeLock) {
+				needInvokeOnAppThread = false;
+				action = actionToInvoke;
+				actionToInvoke = null;
 			}
-		
-			actionToInvoke = null;
+
+			if (action != null) {
+				action();
+			}
 		}
 		
 	}

@@ -7,7 +7,7 @@ public class sprite : MonoBehaviour
 	public Texture2D tex = null;
 	private Vector4 textCoord;
 	
-	public int cadrint = 0;// текущий кадр
+	public int cadrint = -1;// текущий кадр
 	
 	public float cadr_xs = 1;
 	public float cadr_ys = 1;
@@ -87,14 +87,12 @@ public class sprite : MonoBehaviour
     
     public void SetCadr(int cd)
     {
-        int _cad = 0;
-
-        if(_cad != cd)
+        if(cadrint != cd)
         {
             if (cd >= c_num)
                 cd = c_num -1;
 
-            _cad = cd;
+            cadrint = cd;
 
             int c_nx = (int)cadr_xs, c_ny = (int)cadr_ys;
             float xc = cd % c_nx;

@@ -650,7 +650,7 @@ public class jtakle : MonoBehaviour
       return o;
     }
   public Vector2 mid_vel_get()
-    { float div = (float)(chains_cnt - 1);
+    { float div = (float)chains_cnt;
       Vector3 v3 = new Vector2(0,0);
       if (chains != null)
         for (int i = 0; i < chains_cnt; i++)
@@ -673,7 +673,7 @@ public class jtakle : MonoBehaviour
       tw_time = tw_time_start;
       
        if (!world.w.is_helpmode)
-       particler.create(tw_wall.position + new Vector3(0f, 0f, -2f), 10, 3 + (int)Random.value * 3, 1.5f);
+       particler.create(tw_wall.position + new Vector3(0f, 0f, -2f), 10, 3 + (int)(Random.value * 3), 1.5f);
       
       is_fullstretch = false;
     }
@@ -750,7 +750,7 @@ public class jtakle : MonoBehaviour
                trintakle.w.make_attach(thisj_idx);
                if (twalling != this)
                 if (!world.w.is_helpmode)
-                { particler.create((Vector3)pos0 + new Vector3(0f, 0f, -2f), 10, 6 + (int)Random.value * 4, 1.5f);
+                { particler.create((Vector3)pos0 + new Vector3(0f, 0f, -2f), 10, 6 + (int)(Random.value * 4), 1.5f);
                 }
               }
 

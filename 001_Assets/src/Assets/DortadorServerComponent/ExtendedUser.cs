@@ -568,9 +568,8 @@ public class ExtendedUser : MonoBehaviour
                         statusesArrayForReturn[i] = (OnlinePlayerStatus)(int.Parse(GetStringFromList("status", friends[i])));
                     }
                 }
+                tRes = TransactionResult.TransactionSuccess;
             }
-
-            tRes = TransactionResult.TransactionSuccess;
         }
         catch (Exception ex)
         {

@@ -426,12 +426,17 @@ public class atlas : MonoBehaviour
 	}
 	
 	
+	void OnDestroy() {
+		Destroy(amesh);
+		Destroy(arenderer.material);
+	}
+	
 	public void SetCadr(float cdr) {
 
 		cadr_i = (int)cdr;
 		int	cx = cadr_i%(int)c_atl_ssz.x;
 		int	cy = cadr_i/(int)c_atl_ssz.x;
-		if( cy > c_atl_ssz.y ) cy = (int)c_atl_ssz.y;
+		if( cy > c_atl_ssz.y-1 ) cy = (int)c_atl_ssz.y-1;
 
 		float	ty0 = c_atl_st.x + cx*c_atl_csz.x;
 		float	ty1 = c_atl_st.y - cy*c_atl_csz.y;

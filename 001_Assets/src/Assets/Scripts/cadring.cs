@@ -40,9 +40,9 @@ public class cadring : MonoBehaviour
 	
 	public void SetCadr( int cn ) {
 		int cw = (int)cadrs.x;
-		int ch = (int)cadrs.x;
+		int ch = (int)cadrs.y;
 		cn %= cw*ch;
-		Vector2 pos = new Vector2( c_st.x+c_sz.x*(cn%cw), c_st.y+c_sz.y*(cn/ch) );
+		Vector2 pos = new Vector2( c_st.x+c_sz.x*(cn%cw), c_st.y+c_sz.y*(cn/cw) );
 		cmesh.uv = new Vector2[] {
 			new Vector2(pos.x,pos.y+c_sz.y),
 			new Vector2(pos.x+c_sz.x,pos.y+c_sz.y),

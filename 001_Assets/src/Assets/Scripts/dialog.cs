@@ -186,10 +186,12 @@ public class dialog : MonoBehaviour
 			if( dt > wide ) 
 			{
 				pls--;
+				int i0 = i, pl0 = pls;
 				while( pls>0 && pls_txt[pls] != ' ' ) {
 					pls--;
 					i--;
 				}
+				if( pls==0 && pl0>0 ) { pls = pl0; i = i0-1; } // no space: break the line at its width
 				string strA = string.Empty;
 				for( int l=0; l<pls; l++ ) strA += pls_txt[l];
 				
@@ -212,6 +214,7 @@ public class dialog : MonoBehaviour
 			pls_txt +=	lb_txt1[i];
 			pls++;
 		}
+		lb_text1.SetText( pls_txt );
 	
 	}
 	

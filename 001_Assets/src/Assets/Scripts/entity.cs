@@ -427,7 +427,7 @@ public class finish : entity {
 	void Update() {
 		float dt = Time.deltaTime;
 
-		if (fading_tm != 0) {
+		if (fading_tm > 0) {
 			fading_tm -= dt;
 			trintakle.w.make_fading(fading_tm * 2.0f);
 		}

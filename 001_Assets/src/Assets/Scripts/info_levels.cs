@@ -103,12 +103,14 @@ public class info_room {
 		
 		if(sr!=null){
 			BinaryWriter writer = new BinaryWriter(sr);
+			try {
 			// write version
 			writer.Write(info_ver);
 			rooms[rn].Write(writer);
-			
+			} finally {
 			writer.Close();
 			sr.Close();
+			}
 		}
 		
 	}
@@ -123,10 +125,14 @@ public class info_room {
 		if(File.Exists(path)){
 			FileStream sr = new FileStream(path, FileMode.Open);
 			BinaryReader reader = new BinaryReader(sr);
+			try {
 			// read version
 			int ver = reader.ReadInt32();
 			if(ver==info_ver){				
 				rooms[rn].Read(reader);
+			}
+			} catch(IOException e) {
+				Debug.Log ("broken room file: "+path+" "+e.Message);
 			}
 			reader.Close();
 			sr.Close();
@@ -186,7 +192,7 @@ public class info_room {
 		int rn = world.w.room;
 		int lvl = world.w.level;
 		
-		info_level ltbl = rooms[rn+1].levels[lvl];
+		info_level ltbl = lv_info(rn, lvl);
 		
 		return "level "+lvl+": "+ltbl.star_cnt+" t="+ltbl.l_time;
 	}
@@ -247,7 +253,7 @@ public class info_room {
 	}
 
 	public static bool last_room_completed(){
-		return rooms[world.max_room-1].levels[world.max_level-1].is_completed;
+		return rooms[world.max_room].levels[world.max_level-1].is_completed;
 	}
 	
 	public static int stars2open(int rn){

@@ -368,15 +368,15 @@ public class jujube_body : MonoBehaviour
 	{
 		while(a1<-180.0f){a1+=360;}
 		while(a1>180.0f){a1-=360;}
+		while(a0<(a1-180)){a0+=360;}
+		while(a0>(a1+180)){a0-=360;}
 		if(a0<a1)
 		{
-			while(a0<(a1-180)){a0+=360;}
 			a0+=dl;
 			if(a0>a1){a0=a1;}
 		}else
 		if(a0>a1)
 		{
-			while(a0>(a1+180)){a0-=360;}
 			a0-=dl;
 			if(a0<a1){a0=a1;}
 		}
@@ -1664,7 +1664,7 @@ public class jujube_body : MonoBehaviour
 		Vector2 erm0=atl_reye.transform.localPosition;
 		
 		Vector2 lxxscl=new Vector2(v00.x*fcom_c.eyel_s.x,v00.y*fcom_c.eyel_s.y);
-		Vector2 rxxscl=new Vector2(v00.x*fcom_c.eyer_s.x,v00.x*fcom_c.eyer_s.y);
+		Vector2 rxxscl=new Vector2(v00.x*fcom_c.eyer_s.x,v00.y*fcom_c.eyer_s.y);
 		
 		Vector3 wrlp=rb_leyb.transform.position;
 		Vector3 wrrp=rb_reyb.transform.position;
@@ -1767,7 +1767,7 @@ public class jujube_body : MonoBehaviour
 			
 			if(jtakle.tpulling!=null)
 			{
-				float dst_k=jtakle.stretch_k_from(control.mp);
+				float dst_k=jtakle.stretch_k_from(world.w.is_helpmode ? help_sym.mp : control.mp);
 				float dst_k1=0.35f;
 				x1=dst_k>dst_k1;
 				if(x1)

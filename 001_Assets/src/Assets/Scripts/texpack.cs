@@ -323,7 +323,7 @@ public class texpack : MonoBehaviour {
 
         if (tun_res == null && tx_ext!=string.Empty )
         {
-            tun_res = texunit.create_from(_tu_name+tx_ext, string.Empty);
+            tun_res = texunit.create_from(_tu_name+tx_ext, addt_path);
         }
 
 

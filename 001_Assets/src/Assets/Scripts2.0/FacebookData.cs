@@ -123,7 +123,7 @@ public class FacebookData
         {
             Debug.Log(ex);
         }
-        return true;
+        return false;
     }
 
     public static void SortFriendsData()

@@ -632,7 +632,7 @@ public class trintakle : entity
 			// clamping by circle
 			if (jtakle.tpulling && jt_conn_cnt==1 && !jtakle.twalling)
 			{
-				float uk = jtakle.stretch_k_from(control.mp);
+				float uk = jtakle.stretch_k_from(is_helpmode ? help_sym.mp : control.mp);
 				if (uk>0.21f)
 				{
 					jtakle otk=null;

@@ -126,10 +126,12 @@ public class elcity_gr_elc:elcity_graph
 				is_on=true;
 			}
 
+			if(!hnd.is_helpmode){
 		tr_glow_00.localPosition=new Vector3(hole_a_sh.x,hole_a_sh.y,(Random.value<0.5f?-0.2f:999f));
 		tr_glow_01.localPosition=new Vector3(hole_b_sh.x,hole_b_sh.y,(Random.value<0.5f?-0.2f:999f));
 		tr_glow_10.localPosition=new Vector3(hole_a_sh.x,hole_a_sh.y,(Random.value<0.5f?-0.2f:999f));
 		tr_glow_11.localPosition=new Vector3(hole_b_sh.x,hole_b_sh.y,(Random.value<0.5f?-0.2f:999f));
+			}
 			el_tm+=dt;
 			if(el_tm>0.05f){el_tm-=0.05f;
 				tr_elc_0atl.SetCadr((tr_elc_0atl.cadr_i+Random.value*9f)%10f);

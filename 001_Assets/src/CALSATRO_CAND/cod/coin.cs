@@ -156,6 +156,7 @@ public class coin : entity {
                     is_ready = false;
                     sounds.play(snd.scoin_proyob);
                     self_delete();
+                    return;
             }   }
             else { is_active = trintakle.w.is_available; }
 

@@ -70,7 +70,7 @@ public class elcity : entity {
 
         Vector2 tpos = trintakle.w.transform.position;
 		Vector2 pxy = new Vector2(ps.x, ps.y) + m_vc * fq;
-        transform.position = pxy;
+        transform.position = new Vector3(pxy.x, pxy.y, transform.position.z);
 
         Vector2 toaxes = new Vector2(sz.x + 0.05f, 0.6f);
         Rect rct = new Rect(pxy.x - (1 - elc_sh)*toaxes.x, pxy.y - toaxes.y, toaxes.x*2, toaxes.y*2);
@@ -131,7 +131,7 @@ public class elcity : entity {
                 else { sounds.dec_loop(l_snd.ls_elcity_clock); }
                 is_on = false;
             } 
-            if (elc_once && logic.is_dot_inarect(tpos, rct, pxy, rot * Mathf.PI / 180)) { make_off(true); }
+            if (elc_once && is_ready && logic.is_dot_inarect(tpos, rct, pxy, rot * Mathf.PI / 180)) { make_off(true); }
     }   }
 
     public void make_off(bool is_agada) {

@@ -70,8 +70,8 @@ public class VKData
 	public static bool SetFriendsData(string jsonString)
 	{
 		friendsInfo.Clear();
-		IDictionary responce = (IDictionary) MiniJSON_dortador.jsonDecode(jsonString);
-		if (responce.Contains("response"))
+		IDictionary responce = MiniJSON_dortador.jsonDecode(jsonString) as IDictionary;
+		if (responce != null && responce.Contains("response"))
 		{
 			IDictionary objResponse = (IDictionary)responce["response"];
 			if (objResponse.Contains ("count") && objResponse.Contains("items") && (int)(double)objResponse["count"] > 0)

@@ -13,6 +13,7 @@ public class nfc_options : MonoBehaviour {
 	public static gbutton gb_windowed;
 	public static gbutton opt_reset;
 	public static gbutton opt_back;
+	public static gbutton gb_load;
 
 	// Use this for initialization
 	public static void create() { // создание класса
@@ -34,6 +35,7 @@ public class nfc_options : MonoBehaviour {
 			if (gb_windowed) gbutton.remove_button(gb_windowed);
 			if (opt_reset) gbutton.remove_button(opt_reset); 
 			if (opt_back) gbutton.remove_button(opt_back);
+			if (gb_load) gbutton.remove_button(gb_load);
 
 			if (world.is_cheat_levelopn_al) world.is_cheat_levelopn_al.SetText("");
 
@@ -166,7 +168,7 @@ public class nfc_options : MonoBehaviour {
 
 		// LOAD FROM SERVER
 		if (menus.is_loadfromserverbutton) {
-			gbutton gb_load = gbutton.make_button(bcn_type.mm_text, menu_funcs.mf_opt_loadfromserver, 
+			gb_load = gbutton.make_button(bcn_type.mm_text, menu_funcs.mf_opt_loadfromserver, 
 			                                           new Vector2(0,0),
 			                                           control.w.gui_place, true, true);
 			gb_load.transform.localPosition = 

@@ -323,7 +323,7 @@ public class nfc_startmenu : MonoBehaviour
 				r.rvel = -40f;
 			}
 			
-			if (!w.al_workround)
+			if (w && !w.al_workround)
 				w.unlock_buttons();
 		}
 	}

@@ -178,6 +178,8 @@ public class room_select : MonoBehaviour
 				
 				if (m.x > -6.0f && m.x < 5f && m.y > -9.0f) {
 					selt = (int)Mathf.Round(sh_y/d_sh);
+					if (selt > w.galaxys.Length-1)
+						selt = w.galaxys.Length-1;
 				}
 				
 				if (is_mmov || ash_y != 0)
@@ -376,7 +378,7 @@ public class room_select : MonoBehaviour
 			}
 		}
 		
-		if (sh_y < -d_sh - 0.7f) {
+		if (sh_y < -d_sh*0.7f) {
 			sh_y = -d_sh*0.7f;
 		}
 		else if (sh_y > mxsh_y+d_sh*0.7f) {

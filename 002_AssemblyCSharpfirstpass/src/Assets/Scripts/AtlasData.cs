@@ -28,6 +28,7 @@ public class AtlasData
         catch (System.Exception e)
         {
             Debug.LogError("Load atlas error! " + e.ToString());
+            newAtlasInfo = null;
         }
         return newAtlasInfo;
     }

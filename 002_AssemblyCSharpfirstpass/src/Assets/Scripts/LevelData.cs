@@ -209,6 +209,7 @@ public class LevelData
         catch (Exception e)
         {
             Debug.LogError("Load level error! " + e.ToString());
+            newLevelInfo = null;
         }
         return newLevelInfo;
     } 

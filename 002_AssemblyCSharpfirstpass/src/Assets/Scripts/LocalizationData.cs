@@ -47,6 +47,7 @@ public class LocData
         catch (System.Exception e)
         {
             Debug.LogError("Load level error! " + e.ToString());
+            newLevelData = null;
         }
         return newLevelData;
     }

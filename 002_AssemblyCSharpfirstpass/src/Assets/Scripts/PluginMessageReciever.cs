@@ -280,7 +280,9 @@ public class PluginMessageReciever : MonoBehaviour {
         yield return request;
         if (request.error == null)
         {
-            DateTime.TryParse(request.text, out currentTime);
+            DateTime parsedTime;
+            if (DateTime.TryParse(request.text, out parsedTime))
+                currentTime = parsedTime;
         }
         Debug.Log(currentTime.ToString());
         if (getTimeRequest != null)
@@ -360,7 +362,7 @@ public class PluginMessageReciever : MonoBehaviour {
         if (Application.platform == RuntimePlatform.Android && isNeedUseAndroidPlugin)
         {
             MainClass.CallStatic("showRateQuery", Application.systemLanguage.ToString());
-            PlayerPrefs.SetInt("RateShowCount", count);
+            PlayerPrefs.SetInt("RateShowCount", count + 1);
         }
     }
 
@@ -390,10 +392,10 @@ public class PluginMessageReciever : MonoBehaviour {
             if (AndroidJNI.AttachCurrentThread() == 0)
             {
                 IntPtr cls = AndroidJNI.FindClass(PluginDefine.mainClassName);
-                if (cls.ToInt32() != 0)
+                if (cls != IntPtr.Zero)
                 {
                     IntPtr method = AndroidJNI.GetStaticMethodID(cls, "inicializeBurstly", "(Ljava/lang/String;)V");
-                    if (method.ToInt32() != 0)
+                    if (method != IntPtr.Zero)
                     {
                         jvalue[] parameters = new jvalue[1];
                         parameters[0] = new jvalue();

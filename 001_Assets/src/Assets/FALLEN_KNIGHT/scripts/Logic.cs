@@ -70,6 +70,8 @@ public class logic {
                 vt=p2.x-p1.x;
                 if(vt>-0.0001f && vt<0.0001f){
                     rt.y=(p1.y+p2.y+d1.y+d2.y)/4f;
+                }else{
+                    rt.y=((p2.y-p1.y)*rt.x-(p1.x*p2.y-p2.x*p1.y))/vt;
                 }
             }else{
                 rt.y=((d2.y-d1.y)*rt.x-(d1.x*d2.y-d2.x*d1.y))/vt;
@@ -240,7 +242,7 @@ public class logic {
                 b=vcn[a].y;
             }
         }
-        return new Rect(l,t,r,b);      
+        return new Rect(l,t,r-l,b-t);      
     }
     
     /// <summary>

@@ -118,7 +118,8 @@ public class PluginParameters
 				stream = new FileStream(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_config.xml", FileMode.Open, FileAccess.Read);
 
 				var reader = new XmlTextReader(stream);
-				pluginParameters = (PluginParameters) serializer.Deserialize(reader);
+				try { pluginParameters = (PluginParameters) serializer.Deserialize(reader); }
+				finally { stream.Close(); }
 
 				for(int i = pluginParameters.enabledPlugins.Count; i < (int)ComponentNames.ComponentsCount; i++)
 				{
@@ -129,12 +130,11 @@ public class PluginParameters
 					pluginParameters.innerEnabledPLugins.Add(false);
 				}
 				
-				stream.Close();
-				
 				if (File.Exists(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml") )
 				{
 					var eclipseSerializer = new XmlSerializer(typeof(EclipseProject));
-					var eclipseStream = new FileStream(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml", FileMode.Open, FileAccess.Read);
+					using (var eclipseStream = new FileStream(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml", FileMode.Open, FileAccess.Read))
+					{
 					var eclipseReader = new XmlTextReader(eclipseStream);
 					var eclipse = (EclipseProject)eclipseSerializer.Deserialize(eclipseReader);
 					if( eclipse.path != string.Empty)
@@ -142,7 +142,7 @@ public class PluginParameters
 						pluginParameters.eclipseProjectPath = eclipse.path;
 						
 					}
-					eclipseStream.Close();
+					}
 				}
 			}
 			else
@@ -156,7 +156,8 @@ public class PluginParameters
 				if (File.Exists(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml") )
 				{
 					var eclipseSerializer = new XmlSerializer(typeof(EclipseProject));
-					var eclipseStream = new FileStream(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml", FileMode.Open, FileAccess.Read);
+					using (var eclipseStream = new FileStream(Application.dataPath + "/Editor/DortaDorPluginSystem/PluginConfigs/plugin_project_path.xml", FileMode.Open, FileAccess.Read))
+					{
 					var eclipseReader = new XmlTextReader(eclipseStream);
 					var eclipse = (EclipseProject)eclipseSerializer.Deserialize(eclipseReader);
 					if( eclipse.path != string.Empty)
@@ -164,7 +165,7 @@ public class PluginParameters
 						pluginParameters.eclipseProjectPath = eclipse.path;
 						
 					}
-					eclipseStream.Close();
+					}
 				}
 			}
 			
@@ -193,14 +194,14 @@ public class PluginParameters
 		catch(System.Exception e)
 		{
 			pluginParameters =  new PluginParameters();
-			for(int i = 0; i < pluginParameters.enabledPlugins.Count; i++)
+			for(int i = 0; i < (int)ComponentNames.ComponentsCount; i++)
 			{
-				pluginParameters.enabledPlugins[i] = false;
+				pluginParameters.enabledPlugins.Add(false);
 				pluginParameters.plugins.Add(new PluginComponentSetting(false, ((ComponentNames)i).ToString()));
 			}
-			for(int i = 0; i < pluginParameters.innerEnabledPLugins.Count; i ++)
+			for(int i = 0; i < (int)InnerComponentNames.ComponentsCount; i ++)
 			{
-				pluginParameters.innerEnabledPLugins[i] = false;
+				pluginParameters.innerEnabledPLugins.Add(false);
 			}
 			if (isNeedLoadAtEditor)
 				Debug.Log("No parameters file /Editor/DortaDorPluginSystem/PluginConfigs/plugin_config.xml");

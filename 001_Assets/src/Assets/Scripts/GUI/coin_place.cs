@@ -144,7 +144,7 @@ public class coin_place : MonoBehaviour {
 
     public static void ad_trash()
     {
-        if (w)
+        if (w && w.lb_wth != null)
         {
             w.lb_wth.SetText(string.Empty);
         }

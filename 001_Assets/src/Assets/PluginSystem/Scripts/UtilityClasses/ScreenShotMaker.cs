@@ -6,10 +6,16 @@ namespace Assets.PluginSystemScripts.UtilityClasses
     internal class ScreenShotMaker : MonoBehaviour
     {
         private static string filename;
-        public int width = Screen.width;
-        public int height = Screen.height;
+        public int width;
+        public int height;
         public string makeScreenshotButton = "k"; 
         bool takeHiResShot = false;
+
+        void Awake()
+        {
+            width = Screen.width;
+            height = Screen.height;
+        }
 
         void Start()
         {

@@ -398,6 +398,7 @@ if ( cntue && tm_cns0 > 0 )
  if ( coinsn > 2-tm_cns_ct )
   {
   menus.spark_at( (Vector2)al_coins[tm_cns_ct].transform.position );
+  sound_t = 2-tm_cns_ct;
   switch ( sound_t )
    {
    case 0: sounds.play(snd.scoin_get0); break;

@@ -57,9 +57,7 @@ namespace WinPlugin
 
         public static bool isNetworkAvaliable()
         {
-            bool b = true;
-
-            return b;
+            return true;
         }
 
         public static void rateIt()

@@ -31,7 +31,7 @@ public class DataLoadingTests : IDisposable
 		Assert.Contains(level.levelXmlData.obj, o => o.type == "character");
 		Assert.Contains(level.levelXmlData.obj, o => o.type == "finish");
 
-		LocData loc = LocData.LoadLoclInfo("Localization/en");
+		LocData loc = LocData.LoadLocInfo("Localization/en");
 		Assert.Equal("OK", loc.locXmlData.str.Single(s => s.key == "bt_ok").val);
 
 		AtlasData atlas = AtlasData.LoadAtlasInfo("tex/_tpack/andr_hi/texpack_0t");
@@ -47,7 +47,7 @@ public class DataLoadingTests : IDisposable
 		Assert.Null(AtlasData.LoadAtlasInfo("tex/_tpack/nowhere/texpack_0t"));
 		Assert.DoesNotContain("Error", log.ToString());
 		// LocData has no check for a missing file: it fails inside its try and says so.
-		Assert.Null(LocData.LoadLoclInfo("Localization/xx"));
+		Assert.Null(LocData.LoadLocInfo("Localization/xx"));
 		Assert.Contains("Load level error!", log.ToString());
 	}
 
@@ -63,7 +63,7 @@ public class DataLoadingTests : IDisposable
 		Assert.Contains("Load level error!", log.ToString());
 		Assert.Null(AtlasData.LoadAtlasInfo("broken"));
 		Assert.Contains("Load atlas error!", log.ToString());
-		Assert.Null(LocData.LoadLoclInfo("broken"));
+		Assert.Null(LocData.LoadLocInfo("broken"));
 		Directory.Delete(dir, true);
 	}
 

@@ -317,7 +317,7 @@ public class world : MonoBehaviour {
 		if (Resources.Load(path)==null) {
 			return null;
 		}
-		return LocData.LoadLoclInfo(path);
+		return LocData.LoadLocInfo(path);
 	}
 
 	static string loc_find(LocData ld, string key) {

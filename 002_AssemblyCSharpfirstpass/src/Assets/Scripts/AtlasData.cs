@@ -7,21 +7,21 @@ public class AtlasData
     public string atlasPath;
     public AtlasInfo atlasXmlData;
 
-    public static AtlasData LoadAtlasInfo(string atlasFolderPath)
+    public static AtlasData LoadAtlasInfo(string resourcePath)
     {
         AtlasData newAtlasInfo = null;
         XmlSerializer serializer = new XmlSerializer(typeof(AtlasInfo));
        
         try
         {
-            TextAsset tmpAsset = Resources.Load(atlasFolderPath, typeof(TextAsset)) as TextAsset;
+            TextAsset tmpAsset = Resources.Load(resourcePath, typeof(TextAsset)) as TextAsset;
             if (tmpAsset == null)
                 return null;
             byte[] fileContents = tmpAsset.bytes;
             Stream reader = new MemoryStream(fileContents);
 
             newAtlasInfo = new AtlasData();
-            newAtlasInfo.atlasPath = atlasFolderPath;
+            newAtlasInfo.atlasPath = resourcePath;
             newAtlasInfo.atlasXmlData = (AtlasInfo)serializer.Deserialize(reader);
             reader.Dispose();
         }

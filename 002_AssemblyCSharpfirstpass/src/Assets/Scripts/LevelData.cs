@@ -189,19 +189,19 @@ public class LevelData
     public string levelPath;
     public LevelInfo levelXmlData;
     
-    public static LevelData LoadLevelInfo(string levelFolderPath)
+    public static LevelData LoadLevelInfo(string resourcePath)
     {
         LevelData newLevelInfo = null;
         try
         {
-            TextAsset tmpAsset = Resources.Load(levelFolderPath, typeof(TextAsset)) as TextAsset;
+            TextAsset tmpAsset = Resources.Load(resourcePath, typeof(TextAsset)) as TextAsset;
             if (tmpAsset != null)
             {
                 byte[] fileContents = tmpAsset.bytes;
                 XmlSerializer serializer = new XmlSerializer(typeof(LevelInfo));
                 Stream reader = new MemoryStream(fileContents);
                 newLevelInfo = new LevelData();
-                newLevelInfo.levelPath = levelFolderPath;
+                newLevelInfo.levelPath = resourcePath;
                 newLevelInfo.levelXmlData = (LevelInfo) serializer.Deserialize(reader);
                 reader.Dispose();
             }

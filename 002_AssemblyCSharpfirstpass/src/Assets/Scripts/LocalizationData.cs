@@ -28,27 +28,27 @@ public class LocData
     public string locPath;
     public LocInfo locXmlData;
     
-    public static LocData LoadLoclInfo(string locFolderPath)
+    public static LocData LoadLocInfo(string resourcePath)
     {
-        LocData newLevelData = null;
+        LocData newLocData = null;
         XmlSerializer serializer = new XmlSerializer(typeof(LocInfo));
        
         try
         {
-            TextAsset tmpAsset = Resources.Load(locFolderPath, typeof(TextAsset)) as TextAsset;
+            TextAsset tmpAsset = Resources.Load(resourcePath, typeof(TextAsset)) as TextAsset;
             byte[] fileContents = tmpAsset.bytes;
             Stream reader = new MemoryStream(fileContents);
 
-            newLevelData = new LocData();
-            newLevelData.locPath = locFolderPath;
-            newLevelData.locXmlData = (LocInfo)serializer.Deserialize(reader);
+            newLocData = new LocData();
+            newLocData.locPath = resourcePath;
+            newLocData.locXmlData = (LocInfo)serializer.Deserialize(reader);
             reader.Dispose();
         }
         catch (System.Exception e)
         {
             Debug.LogError("Load level error! " + e.ToString());
-            newLevelData = null;
+            newLocData = null;
         }
-        return newLevelData;
+        return newLocData;
     }
 }

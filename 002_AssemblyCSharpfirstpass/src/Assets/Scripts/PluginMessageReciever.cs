@@ -247,8 +247,7 @@ public class PluginMessageReciever : MonoBehaviour {
 
     public static string getPrefence(string key)
     {
-        string result = string.Empty;
-        return result;
+        return string.Empty;
     }
 
     public static void setPrefence(string key, string value)
@@ -290,9 +289,9 @@ public class PluginMessageReciever : MonoBehaviour {
             getTimeRequest();
         }
     }
-    public static void getTimeFromServer(SocialTypes.Receiver timeRequestvoid)
+    public static void getTimeFromServer(SocialTypes.Receiver timeRequest)
     {
-        getTimeRequest = timeRequestvoid;
+        getTimeRequest = timeRequest;
         instance.StartCoroutine(getServerTime());
     }
 

@@ -14,13 +14,13 @@ public class particler : MonoBehaviour
 
     public static particler create(Vector3 pos, int typ, int cnt, float lt)
     {
-        GameObject gameObject = new GameObject();
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.localPosition = new Vector3(-555f, -555f, 0f);
-        particler particler = gameObject.AddComponent<particler>();
-        particler.ppos = pos;
-        particler.init_par(typ, cnt, lt);
-        return particler;
+        GameObject go = new GameObject();
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.localPosition = new Vector3(-555f, -555f, 0f);
+        particler p = go.AddComponent<particler>();
+        p.ppos = pos;
+        p.init_par(typ, cnt, lt);
+        return p;
     }
 
     public void init_par(int typ, int cnt, float lt)
@@ -66,18 +66,18 @@ public class particler : MonoBehaviour
                 break;
         }
 
-        GameObject gameObject = Object.Instantiate(Resources.Load("objs/_particles/" + str)) as
+        GameObject go = Object.Instantiate(Resources.Load("objs/_particles/" + str)) as
                                     GameObject;
-        if (!gameObject)
+        if (!go)
         {
             print("!no particle " + str);
         }
 
-        gameObject.transform.parent = base.transform;
-        gameObject.transform.localPosition = new Vector3(0f,
+        go.transform.parent = transform;
+        go.transform.localPosition = new Vector3(0f,
                                                          0f,
                                                          0f);
-        prs = gameObject.GetComponent<ParticleSystem>();
+        prs = go.GetComponent<ParticleSystem>();
         instr = cnt;
         p_tp = typ;
         pcls = new ParticleSystem.Particle[100];
@@ -94,7 +94,7 @@ public class particler : MonoBehaviour
 
     public void make_layer(int _lr)
     {
-        base.gameObject.layer = 12;
+        gameObject.layer = 12;
         prs.gameObject.layer = 12;
     }
 
@@ -112,13 +112,11 @@ public class particler : MonoBehaviour
             p_cnt = prs.GetParticles(pcls);
             if (p_cnt > 0)
             {
-                Vector3 position = prs.transform.position;
-                for (int num = 0; num < p_cnt; num++)
+                for (int i = 0; i < p_cnt; i++)
                 {
-                    Vector3 position2 = pcls[num].position;
-                    pcls[num].position = ppos;
-                    position2 = pcls[num].velocity;
-                    pcls[num].velocity = new Vector3(position2.x, position2.y, 0f);
+                    pcls[i].position = ppos;
+                    Vector3 vel = pcls[i].velocity;
+                    pcls[i].velocity = new Vector3(vel.x, vel.y, 0f);
                 }
 
                 prs.SetParticles(pcls, p_cnt);
@@ -131,7 +129,7 @@ public class particler : MonoBehaviour
             lf_tm -= deltaTime;
             if (lf_tm <= 0f)
             {
-                Object.Destroy(base.gameObject);
+                Object.Destroy(gameObject);
             }
         }
     }
@@ -148,7 +146,7 @@ public class rotator : MonoBehaviour
 
     private void Start()
     {
-        osz = base.transform.localScale;
+        osz = transform.localScale;
     }
 
     private void Update()
@@ -161,16 +159,16 @@ public class rotator : MonoBehaviour
 
         if (rvel != 0f)
         {
-            float num = base.transform.eulerAngles.z;
-            num += deltaTime * rvel;
-            base.transform.eulerAngles = new Vector3(0f, 0f, num);
+            float ang = transform.eulerAngles.z;
+            ang += deltaTime * rvel;
+            transform.eulerAngles = new Vector3(0f, 0f, ang);
         }
 
         if (svel != 0f)
         {
             sz_tm += deltaTime * svel;
-            float num2 = 1f + Mathf.Sin(sz_tm) * shei;
-            base.transform.localScale = osz * num2;
+            float sc = 1f + Mathf.Sin(sz_tm) * shei;
+            transform.localScale = osz * sc;
         }
     }
 }

@@ -189,19 +189,19 @@ public class show_glogo : MonoBehaviour
 
     public static void create()
     {
-        GameObject gameObject = new GameObject();
-        gameObject.name = "show_glogo";
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-        w = gameObject.AddComponent<show_glogo>();
+        GameObject go = new GameObject();
+        go.name = "show_glogo";
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.localPosition = new Vector3(0f, 0f, 0f);
+        go.transform.localScale = new Vector3(1f, 1f, 1f);
+        w = go.AddComponent<show_glogo>();
         w.init();
     }
 
 
     public static void clear()
     {
-        if ((bool)w)
+        if (w)
         {
             Destroy(w.gameObject);
             w = null;
@@ -211,41 +211,41 @@ public class show_glogo : MonoBehaviour
 
     private void init()
     {
-        Vector3 a = new Vector3(4.7f, 7.8f, -0.1f);
-        Vector3 vector = new Vector3(2f, 13.4f, 1f);
+        Vector3 wr_pos = new Vector3(4.7f, 7.8f, -0.1f);
+        Vector3 coin_pos = new Vector3(2f, 13.4f, 1f);
         if (texpack.is_iPh5)
         {
-            a = new Vector3(5.44f, 9.8f, -0.1f);
-            vector = new Vector3(2.74f, 15.4f, 1f);
+            wr_pos = new Vector3(5.44f, 9.8f, -0.1f);
+            coin_pos = new Vector3(2.74f, 15.4f, 1f);
         }
         else if (texpack.is_iPhone || texpack.is_android)
         {
-            a = new Vector3(5.47f, 7.8f, -0.1f);
-            vector = new Vector3(2.77f, 13.4f, 1f);
+            wr_pos = new Vector3(5.47f, 7.8f, -0.1f);
+            coin_pos = new Vector3(2.77f, 13.4f, 1f);
         }
         else if (world.is_mac)
         {
-            a = new Vector3(5.9f, 8.9f, -0.1f);
-            vector = new Vector3(3.05f, 14.9f, 1f);
+            wr_pos = new Vector3(5.9f, 8.9f, -0.1f);
+            coin_pos = new Vector3(3.05f, 14.9f, 1f);
         }
 
         texunit u = texpack.tu_byname("logo_p0");
-        al_wr0 = atlas.create_single(base.transform,
+        al_wr0 = atlas.create_single(transform,
                                      u,
                                      new Vector2(1f, 1f),
                                      new Vector2(1f, 0f));
         al_wr0.crop_atlesset(new Vector4(0f, 0f, -1f, 0f));
-        al_wr0.transform.localPosition = a;
+        al_wr0.transform.localPosition = wr_pos;
         texunit u2 = texpack.tu_byname("logo_p1");
-        al_wr1 = atlas.create_single(base.transform, u2,
+        al_wr1 = atlas.create_single(transform, u2,
                                      new Vector2(1f, 1f),
                                      new Vector2(0f, 0f));
         al_wr1.crop_atlesset(new Vector4(1f, 0f, 0f, 0f));
-        al_wr1.transform.localPosition = a + new Vector3(-0.03f, 0f, 0f);
+        al_wr1.transform.localPosition = wr_pos + new Vector3(-0.03f, 0f, 0f);
         bg_go = new GameObject().transform;
         bg_go.gameObject.name = "coin";
-        bg_go.parent = base.transform;
-        bg_go.position = vector;
+        bg_go.parent = transform;
+        bg_go.position = coin_pos;
         bg_go.localScale = new Vector3(1f, 1f, 1f);
         texunit u3 = texpack.tu_byname("candy_80x80");
         al_coin = atlas.create_single(bg_go, u3,
@@ -258,10 +258,10 @@ public class show_glogo : MonoBehaviour
         atl_glow.MulScale(0.39600003f);
         atl_glow.make_fullatlas();
         atl_glow.SetShader(Shader.Find("Added/Additive"));
-        rotator rotator = atl_glow.gameObject.AddComponent<rotator>();
-        rotator.rvel = 21f;
-        rotator.svel = 13f;
-        rotator.shei = 0.22f;
+        rotator rt = atl_glow.gameObject.AddComponent<rotator>();
+        rt.rvel = 21f;
+        rt.svel = 13f;
+        rt.shei = 0.22f;
         atl_blink = atlas.create(bg_go, new Vector3(0f, 0f, -0.1f),
                                  Resources.Load("tex/objects/candy_over_gloss") as
                                      Texture2D,
@@ -280,7 +280,7 @@ public class show_glogo : MonoBehaviour
     private void Update()
     {
         float deltaTime = Time.deltaTime;
-        if ((bool)atl_blink)
+        if (atl_blink)
         {
             blink_tm += deltaTime;
             if (blink_tm > 3f)
@@ -288,15 +288,15 @@ public class show_glogo : MonoBehaviour
                 blink_tm = -Random.value * 2f;
             }
 
-            int num = (int)(blink_tm / 0.1f);
-            if (num < 0 || num > 9)
+            int bf = (int)(blink_tm / 0.1f);
+            if (bf < 0 || bf > 9)
             {
-                num = 9;
+                bf = 9;
             }
 
-            if (blink_cr != num)
+            if (blink_cr != bf)
             {
-                blink_cr = num;
+                blink_cr = bf;
                 if (blink_cr == 9)
                 {
                     atl_blink.SetVisible(false);
@@ -335,16 +335,16 @@ public class show_landingpage : MonoBehaviour
             return;
         }
 
-        int num = 0;
-        print("show landingpage_ui = " + num + " from darkness");
-        if (num != 0)
+        int lp_id = 0;
+        print("show landingpage_ui = " + lp_id + " from darkness");
+        if (lp_id != 0)
         {
-            GameObject gameObject = new GameObject();
-            gameObject.name = "show_landingpage";
-            gameObject.transform.parent = control.w.gui_place;
-            gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-            w = gameObject.AddComponent<show_landingpage>();
-            w.landingpage_ui = num;
+            GameObject go = new GameObject();
+            go.name = "show_landingpage";
+            go.transform.parent = control.w.gui_place;
+            go.transform.localPosition = new Vector3(0f, 0f, 0f);
+            w = go.AddComponent<show_landingpage>();
+            w.landingpage_ui = lp_id;
             w.ccr = 0;
             w.cr_tm = 0f;
         }
@@ -370,7 +370,7 @@ public class show_landingpage : MonoBehaviour
     public static bool is_exist()
     {
         bool result = false;
-        if ((bool)w)
+        if (w)
         {
             result = (w.landingpage_ui != 0);
         }
@@ -407,18 +407,18 @@ public class show_screenjelly : MonoBehaviour
 
     public static void create()
     {
-        GameObject gameObject = new GameObject();
-        gameObject.name = "show_screenjelly";
-        gameObject.transform.parent = control.w.gui_place;
-        gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-        w = gameObject.AddComponent<show_screenjelly>();
+        GameObject go = new GameObject();
+        go.name = "show_screenjelly";
+        go.transform.parent = control.w.gui_place;
+        go.transform.localPosition = new Vector3(0f, 0f, 0f);
+        w = go.AddComponent<show_screenjelly>();
         w.init();
     }
 
 
     public static void delete()
     {
-        if ((bool)w)
+        if (w)
         {
             Destroy(w.gameObject);
         }
@@ -434,19 +434,19 @@ public class show_screenjelly : MonoBehaviour
         c_phase = 0;
         id_from = 0;
         id_to = 0;
-        int num = 4;
-        al_top = new atlas[num];
-        for (int i = 0; i < num; i++)
+        int cnt = 4;
+        al_top = new atlas[cnt];
+        for (int i = 0; i < cnt; i++)
         {
             string str = "tex/ambient/edge_final_" + (1 + i);
-            al_top[i] = atlas.create(base.transform, new Vector3(0f, 0f, 0f),
+            al_top[i] = atlas.create(transform, new Vector3(0f, 0f, 0f),
                                      Resources.Load(str) as Texture2D,
                                      1);
             al_top[i].make_fullatlas();
             al_top[i].SetAnchor(new Vector2(0.5f, 0f));
         }
 
-        al_bottom = atlas.create(base.transform, new Vector3(0f, 0f, 0f),
+        al_bottom = atlas.create(transform, new Vector3(0f, 0f, 0f),
                                  Resources.Load("tex/ambient/green_final") as Texture2D,
                                  1);
         al_bottom.make_fullatlas();
@@ -467,8 +467,6 @@ public class show_screenjelly : MonoBehaviour
         {
             c_phase = 1;
         }
-
-        float num = Mathf.Abs(1f - tm / tm_updown);
     }
 
 
@@ -510,30 +508,30 @@ public class show_warning : MonoBehaviour
 
     public static show_warning create(Vector2 tpn, float trt)
     {
-        GameObject gameObject = Object.Instantiate(Resources.Load("objs/show_warning")) as
+        GameObject go = Object.Instantiate(Resources.Load("objs/show_warning")) as
                                     GameObject;
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.position = tpn;
-        show_warning component = gameObject.GetComponent<show_warning>();
-        component.rot = trt * 3.14159274f / 180f;
-        component.al_arrow.eulerAngles = new Vector3(0f, 0f, trt - 90f);
-        component.Update();
-        return component;
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.position = tpn;
+        show_warning sw = go.GetComponent<show_warning>();
+        sw.rot = trt * Mathf.PI / 180f;
+        sw.al_arrow.eulerAngles = new Vector3(0f, 0f, trt - 90f);
+        sw.Update();
+        return sw;
     }
 
     private void Update()
     {
         tm += Time.deltaTime;
-        float num = 1f + Mathf.Sin(tm * 7.5f) * 0.07f;
-        al_scull.localScale = new Vector3(num, num, 1f);
-        float num2 = 1.8f + Mathf.Abs(Mathf.Sin(tm * 4.2f)) * 0.4f;
-        Vector2 vector = new Vector2(Mathf.Cos(rot),
+        float sc = 1f + Mathf.Sin(tm * 7.5f) * 0.07f;
+        al_scull.localScale = new Vector3(sc, sc, 1f);
+        float dst = 1.8f + Mathf.Abs(Mathf.Sin(tm * 4.2f)) * 0.4f;
+        Vector2 apos = new Vector2(Mathf.Cos(rot),
                                      Mathf.Sin(rot)) *
-                         num2;
-        al_arrow.localPosition = vector;
+                         dst;
+        al_arrow.localPosition = apos;
         if (tm > lifetime0)
         {
-            Object.Destroy(base.gameObject);
+            Object.Destroy(gameObject);
         }
     }
 

@@ -551,15 +551,15 @@ public class slide_trace : MonoBehaviour
 
     public static slide_trace create(int dcnt)
     {
-        GameObject gameObject = new GameObject();
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.position = new Vector3(0f, 0f, 0f);
-        gameObject.name = "slide_trace";
-        gameObject.layer = 12;
-        slide_trace slide_trace = gameObject.AddComponent<slide_trace>();
-        slide_trace.dotcnt0 = dcnt;
-        slide_trace.init();
-        return slide_trace;
+        GameObject go = new GameObject();
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.position = new Vector3(0f, 0f, 0f);
+        go.name = "slide_trace";
+        go.layer = 12;
+        slide_trace st = go.AddComponent<slide_trace>();
+        st.dotcnt0 = dcnt;
+        st.init();
+        return st;
     }
 
 
@@ -569,12 +569,12 @@ public class slide_trace : MonoBehaviour
         dlfs = new float[dotcnt0];
         d_cnt = 0;
         c_dt = 0;
-        MeshRenderer meshRenderer = base.gameObject.AddComponent<MeshRenderer>();
+        MeshRenderer meshRenderer = gameObject.AddComponent<MeshRenderer>();
         meshRenderer.castShadows = false;
         meshRenderer.receiveShadows = false;
         meshRenderer.material = new Material(Shader.Find("Added/VertOnly"));
         tmesh = new Mesh();
-        MeshFilter meshFilter = base.gameObject.AddComponent<MeshFilter>();
+        MeshFilter meshFilter = gameObject.AddComponent<MeshFilter>();
         meshFilter.mesh = tmesh;
     }
 
@@ -587,8 +587,8 @@ public class slide_trace : MonoBehaviour
 
     public void ins_dot(Vector2 dot)
     {
-        Vector2 vector = dots[c_dt] - dot;
-        if (vector.x * vector.x + vector.y * vector.y > 0.16000001f)
+        Vector2 dv = dots[c_dt] - dot;
+        if (dv.x * dv.x + dv.y * dv.y > 0.16000001f)
         {
             c_dt = (c_dt + 1) % dotcnt0;
             dots[c_dt] = dot;
@@ -614,66 +614,66 @@ public class slide_trace : MonoBehaviour
             newUV = new Vector2[d_cnt * 2];
             colors = new Color[d_cnt * 2];
             newTriangles = new int[(d_cnt - 1) * 6];
-            float[] array = new float[d_cnt];
-            float[] array2 = new float[d_cnt];
+            float[] angs = new float[d_cnt];
+            float[] nangs = new float[d_cnt];
             for (int i = 0; i < d_cnt - 1; i++)
             {
-                int num = (c_dt - i + dotcnt0) % dotcnt0;
-                int num2 = (c_dt - i - 1 + dotcnt0) % dotcnt0;
-                Vector2 vector = dots[num2] - dots[num];
-                array[i] = Mathf.Atan2(vector.y, vector.x);
+                int d0 = (c_dt - i + dotcnt0) % dotcnt0;
+                int d1 = (c_dt - i - 1 + dotcnt0) % dotcnt0;
+                Vector2 dv = dots[d1] - dots[d0];
+                angs[i] = Mathf.Atan2(dv.y, dv.x);
             }
 
-            array[d_cnt - 1] = array[d_cnt - 2];
+            angs[d_cnt - 1] = angs[d_cnt - 2];
             for (int i = 1; i < d_cnt; i++)
             {
-                array2[i] = logic.a_ler(array[i - 1], array[i], 0.5f) +
+                nangs[i] = logic.a_ler(angs[i - 1], angs[i], 0.5f) +
                             1.57079637f;
             }
 
-            array2[0] = array2[1];
-            float num3 = 0f + d_cnt;
-            float num4 = 0f + dotcnt0;
-            float num5 = num3 / num4;
+            nangs[0] = nangs[1];
+            float fcnt = 0f + d_cnt;
+            float fmx = 0f + dotcnt0;
+            float fill = fcnt / fmx;
             for (int i = 0; i < d_cnt; i++)
             {
-                int num6 = (c_dt - i + dotcnt0) % dotcnt0;
-                float num7 = 0f;
+                int di = (c_dt - i + dotcnt0) % dotcnt0;
+                float wd = 0f;
                 if (i != 0)
                 {
-                    num7 = (1f - Mathf.Sin((-1f + i) /
+                    wd = (1f - Mathf.Sin((-1f + i) /
                                            (-1f + d_cnt) *
-                                           3.14159274f *
+                                           Mathf.PI *
                                            0.5f)) *
-                           (0.13f + 0.18f * num5);
+                           (0.13f + 0.18f * fill);
                 }
 
-                int num8 = i * 2;
-                Vector3 vector2 = dots[num6];
-                float num9 = array2[i];
-                Vector3 vector3 = new Vector3(Mathf.Cos(num9),
-                                              Mathf.Sin(num9),
+                int vi = i * 2;
+                Vector3 dp = dots[di];
+                float an = nangs[i];
+                Vector3 nv = new Vector3(Mathf.Cos(an),
+                                              Mathf.Sin(an),
                                               0f) *
-                                  num7;
-                Debug.DrawLine(vector2, vector2 - vector3 * 2f, Color.red);
-                newVertices[num8] = vector2 - vector3;
-                newVertices[num8 + 1] = vector2 + vector3;
-                newUV[num8] = vector2 - vector3;
-                newUV[num8 + 1] = vector2 + vector3;
-                colors[num8] = new Color(1f, 1f, 1f, 0.8f);
-                colors[num8 + 1] = new Color(1f, 1f, 1f, 0.8f);
+                                  wd;
+                Debug.DrawLine(dp, dp - nv * 2f, Color.red);
+                newVertices[vi] = dp - nv;
+                newVertices[vi + 1] = dp + nv;
+                newUV[vi] = dp - nv;
+                newUV[vi + 1] = dp + nv;
+                colors[vi] = new Color(1f, 1f, 1f, 0.8f);
+                colors[vi + 1] = new Color(1f, 1f, 1f, 0.8f);
             }
 
             for (int i = 0; i < d_cnt - 1; i++)
             {
-                int num10 = i * 2;
-                int num11 = i * 6;
-                newTriangles[num11] = num10;
-                newTriangles[num11 + 1] = num10 + 1;
-                newTriangles[num11 + 2] = num10 + 3;
-                newTriangles[num11 + 3] = num10;
-                newTriangles[num11 + 4] = num10 + 3;
-                newTriangles[num11 + 5] = num10 + 2;
+                int vi = i * 2;
+                int ti = i * 6;
+                newTriangles[ti] = vi;
+                newTriangles[ti + 1] = vi + 1;
+                newTriangles[ti + 2] = vi + 3;
+                newTriangles[ti + 3] = vi;
+                newTriangles[ti + 4] = vi + 3;
+                newTriangles[ti + 5] = vi + 2;
             }
         }
 
@@ -684,9 +684,9 @@ public class slide_trace : MonoBehaviour
         tmesh.triangles = newTriangles;
         for (int i = d_cnt - 1; i > -1; i--)
         {
-            int num12 = (c_dt - i + dotcnt0) % dotcnt0;
-            dlfs[num12] -= deltaTime;
-            if (dlfs[num12] <= 0f)
+            int di = (c_dt - i + dotcnt0) % dotcnt0;
+            dlfs[di] -= deltaTime;
+            if (dlfs[di] <= 0f)
             {
                 d_cnt--;
             }

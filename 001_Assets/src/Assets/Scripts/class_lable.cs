@@ -1,5 +1,4 @@
 using UnityEngine;
-#pragma warning disable 168
 
 public class level_num : MonoBehaviour
 {
@@ -14,55 +13,54 @@ public class level_num : MonoBehaviour
 
     public static level_num create()
     {
-        if ((bool)w)
+        if (w)
         {
             UnityEngine.Object.Destroy(w.gameObject);
         }
 
-        float num = (float)world.g_xscl();
-        float num2 = -13f;
-        if ((bool)menus.pause_gb)
+        float px = -13f;
+        if (menus.pause_gb)
         {
-            num2 = menus.pause_gb.transform.position.x + 1.5f;
+            px = menus.pause_gb.transform.position.x + 1.5f;
         }
 
-        GameObject gameObject = new GameObject();
-        gameObject.name = "level_num";
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.position = new Vector3(num2,
+        GameObject go = new GameObject();
+        go.name = "level_num";
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.position = new Vector3(px,
                                                     -15f / world.xscl + 1.9f,
                                                     60f);
-        gameObject.layer = 12;
-        w = gameObject.AddComponent<level_num>();
+        go.layer = 12;
+        w = go.AddComponent<level_num>();
         w.init_ln();
-        gameObject.transform.localScale = new Vector3(0f, 0f, 1f);
+        go.transform.localScale = new Vector3(0f, 0f, 1f);
         return w;
     }
 
 
     public void init_ln()
     {
-        int num = 1 + world.w.level;
+        int lv = 1 + world.w.level;
         if (world.w.room == 0 && world.is_freem_st)
         {
-            num -= 4;
+            lv -= 4;
         }
 
         lv_l = mlabel.create_label(new Vector2(0f, 0f),
-                                   string.Empty + (1 + world.w.room) + " - " + num,
+                                   string.Empty + (1 + world.w.room) + " - " + lv,
                                    0.5f);
         lv_l.SetColor(new Color(1f, 1f, 1f, 1f));
-        lv_l.transform.parent = base.transform;
+        lv_l.transform.parent = transform;
         lv_l.transform.localPosition = new Vector3(0f, -0.6f, 0f);
-        lv_l.gameObject.layer = base.gameObject.layer;
+        lv_l.gameObject.layer = gameObject.layer;
         lv_l.SetSize(0.35f);
         lvt_l = mlabel.create_label(new Vector2(0f, 0f),
                                     world.string4key("lb_level"),
                                     0.5f);
         lvt_l.SetColor(new Color(1f, 1f, 1f, 1f));
-        lvt_l.transform.parent = base.transform;
+        lvt_l.transform.parent = transform;
         lvt_l.transform.localPosition = new Vector3(0f, 0.6f, 0f);
-        lvt_l.gameObject.layer = base.gameObject.layer;
+        lvt_l.gameObject.layer = gameObject.layer;
         lvt_l.SetSize(0.35f);
         dt0_scale1 = 0.7f;
         dt1_stay = 2.8f;
@@ -74,45 +72,45 @@ public class level_num : MonoBehaviour
     private void Update()
     {
         lt += Time.deltaTime;
-        float num = lt;
-        bool flag = false;
-        if (flag || !(num < dt0_scale1))
+        float t = lt;
+        bool active = false;
+        if (active || !(t < dt0_scale1))
         {
-            num -= dt0_scale1;
+            t -= dt0_scale1;
         }
         else
         {
-            float num2 = num / dt0_scale1;
-            base.transform.localScale = new Vector3(num2, num2, 1f);
-            flag = true;
+            float sc = t / dt0_scale1;
+            transform.localScale = new Vector3(sc, sc, 1f);
+            active = true;
         }
 
-        if (flag || !(num < dt1_stay))
+        if (active || !(t < dt1_stay))
         {
-            num -= dt1_stay;
+            t -= dt1_stay;
         }
         else
         {
-            base.transform.localScale = new Vector3(1f, 1f, 1f);
-            flag = true;
+            transform.localScale = new Vector3(1f, 1f, 1f);
+            active = true;
         }
 
-        if (flag || !(num < dt2_hide0))
+        if (active || !(t < dt2_hide0))
         {
-            num -= dt2_hide0;
+            t -= dt2_hide0;
         }
         else
         {
-            float num3 = num / dt2_hide0;
-            lv_l.SetColor(new Color(1f, 1f, 1f, 1f - num3));
-            lvt_l.SetColor(new Color(1f, 1f, 1f, 1f - num3));
-            flag = true;
+            float fk = t / dt2_hide0;
+            lv_l.SetColor(new Color(1f, 1f, 1f, 1f - fk));
+            lvt_l.SetColor(new Color(1f, 1f, 1f, 1f - fk));
+            active = true;
         }
 
-        if (!flag)
+        if (!active)
         {
             w = null;
-            UnityEngine.Object.Destroy(base.gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
     }
 
@@ -130,19 +128,19 @@ public class mlabel : MonoBehaviour
 
     public static mlabel create_label(Vector2 pt, string str, float sz)
     {
-        GameObject gameObject = new GameObject();
-        gameObject.layer = 12;
-        if ((bool)control.w)
+        GameObject go = new GameObject();
+        go.layer = 12;
+        if (control.w)
         {
-            gameObject.transform.parent = control.w.transform;
+            go.transform.parent = control.w.transform;
         }
 
-        gameObject.transform.position = new Vector3(pt.x, pt.y, -20f);
-        mlabel mlabel = gameObject.AddComponent<mlabel>();
-        mlabel.sfont = Resources.Load("Font/" + world.font_str + "_" + world.l_str) as Font;
-        mlabel.scsize = 0.5f;
-        mlabel.SetText(str);
-        return mlabel;
+        go.transform.position = new Vector3(pt.x, pt.y, -20f);
+        mlabel ml = go.AddComponent<mlabel>();
+        ml.sfont = Resources.Load("Font/" + world.font_str + "_" + world.l_str) as Font;
+        ml.scsize = 0.5f;
+        ml.SetText(str);
+        return ml;
     }
 
 
@@ -153,15 +151,15 @@ public class mlabel : MonoBehaviour
             sfont = Resources.Load("Font/" + world.font_str + "_" + world.l_str) as Font;
         }
 
-        lb_mesh = base.gameObject.AddComponent<TextMesh>();
+        lb_mesh = gameObject.AddComponent<TextMesh>();
         lb_mesh.font = sfont;
         lb_mesh.text = stext;
         lb_mesh.anchor = TextAnchor.MiddleCenter;
         lb_mesh.characterSize = scsize * 0.64f;
-        lb_rend = base.gameObject.GetComponent<MeshRenderer>();
+        lb_rend = gameObject.GetComponent<MeshRenderer>();
         if (lb_rend == null)
         {
-            lb_rend = base.gameObject.AddComponent<MeshRenderer>();
+            lb_rend = gameObject.AddComponent<MeshRenderer>();
         }
 
         lb_rend.material = lb_mesh.font.material;
@@ -194,7 +192,7 @@ public class mlabel : MonoBehaviour
     {
         Font font = Resources.Load("Font/" + world.font_bold_str + "_" + world.l_str) as Font;
         Color color = lb_mesh.renderer.material.color;
-        if ((bool)font)
+        if (font)
         {
             sfont = font;
         }
@@ -215,7 +213,7 @@ public class mlabel : MonoBehaviour
     public void SetText(string str)
     {
         stext = str;
-        if ((bool)lb_mesh)
+        if (lb_mesh)
         {
             lb_mesh.text = stext;
         }

@@ -12,14 +12,14 @@ public class particl_mstars : MonoBehaviour
 
     public static particl_mstars create(Vector2 _ps)
     {
-        GameObject gameObject = new GameObject();
-        gameObject.name = "particle menu stars";
-        gameObject.transform.parent = entity.amb_onlevel.transform;
-        gameObject.transform.localPosition = new Vector3(_ps.x, _ps.y, -32f);
-        gameObject.layer = 12;
-        particl_mstars particl_mstars = gameObject.AddComponent<particl_mstars>();
-        particl_mstars.init();
-        return particl_mstars;
+        GameObject go = new GameObject();
+        go.name = "particle menu stars";
+        go.transform.parent = entity.amb_onlevel.transform;
+        go.transform.localPosition = new Vector3(_ps.x, _ps.y, -32f);
+        go.layer = 12;
+        particl_mstars pm = go.AddComponent<particl_mstars>();
+        pm.init();
+        return pm;
     }
 
 
@@ -30,11 +30,11 @@ public class particl_mstars : MonoBehaviour
         al_stars = new atlas[scnt];
         als_lt = new float[scnt];
         als_vel = new Vector2[scnt];
-        for (int num = 0; num < scnt; num++)
+        for (int i = 0; i < scnt; i++)
         {
-            if (num == 0)
+            if (i == 0)
             {
-                al_stars[0] = atlas.create(base.transform, new Vector3(0f, 0f, -0.1f),
+                al_stars[0] = atlas.create(transform, new Vector3(0f, 0f, -0.1f),
                                            Resources.Load("tex/objects/binger") as Texture2D,
                                            1);
                 al_stars[0].make_fullatlas();
@@ -42,23 +42,23 @@ public class particl_mstars : MonoBehaviour
             }
             else
             {
-                al_stars[num] = atlas.copy_from(al_stars[0]);
+                al_stars[i] = atlas.copy_from(al_stars[0]);
             }
 
-            al_stars[num].SetScale(0.19f + 0.08f * Random.value);
-            float num2 = 6.28318548f * Random.value;
-            float num3 = 1.3f + 3.5f * Random.value;
-            als_vel[num] = new Vector2(Mathf.Cos(num2),
-                                       Mathf.Sin(num2)) *
-                           num3;
-            als_lt[num] = lt_mx * (0.81f + 0.19f * Random.value);
-            float num4 = als_lt[num] / lt_mx;
-            al_stars[num].transform.localPosition =
-                als_vel[num] * (0.12f + 0.26f * Random.value);
-            al_stars[num].transform.eulerAngles = new Vector3(0f,
+            al_stars[i].SetScale(0.19f + 0.08f * Random.value);
+            float ang = 6.28318548f * Random.value;
+            float spd = 1.3f + 3.5f * Random.value;
+            als_vel[i] = new Vector2(Mathf.Cos(ang),
+                                       Mathf.Sin(ang)) *
+                           spd;
+            als_lt[i] = lt_mx * (0.81f + 0.19f * Random.value);
+            float sc = als_lt[i] / lt_mx;
+            al_stars[i].transform.localPosition =
+                als_vel[i] * (0.12f + 0.26f * Random.value);
+            al_stars[i].transform.eulerAngles = new Vector3(0f,
                                                               0f,
                                                               360f * Random.value);
-            al_stars[num].transform.localScale = new Vector3(num4, num4, 1f);
+            al_stars[i].transform.localScale = new Vector3(sc, sc, 1f);
         }
     }
 
@@ -74,29 +74,29 @@ public class particl_mstars : MonoBehaviour
         lt -= deltaTime;
         if (lt > 0f)
         {
-            for (int num = 0; num < scnt; num++)
+            for (int i = 0; i < scnt; i++)
             {
-                if (als_lt[num] > 0f)
+                if (als_lt[i] > 0f)
                 {
-                    als_lt[num] -= deltaTime;
-                    if (als_lt[num] > 0f)
+                    als_lt[i] -= deltaTime;
+                    if (als_lt[i] > 0f)
                     {
-                        float num2 = als_lt[num] / lt_mx;
-                        Vector3 vector = al_stars[num].transform.localPosition;
-                        al_stars[num].transform.localPosition =
-                            vector + (Vector3)als_vel[num] * num2 * deltaTime;
-                        al_stars[num].transform.localScale = new Vector3(num2, num2, 1f);
+                        float sc = als_lt[i] / lt_mx;
+                        Vector3 pos = al_stars[i].transform.localPosition;
+                        al_stars[i].transform.localPosition =
+                            pos + (Vector3)als_vel[i] * sc * deltaTime;
+                        al_stars[i].transform.localScale = new Vector3(sc, sc, 1f);
                     }
                     else
                     {
-                        al_stars[num].SetVisible(false);
+                        al_stars[i].SetVisible(false);
                     }
                 }
             }
         }
         else
         {
-            Destroy(base.gameObject);
+            Destroy(gameObject);
         }
     }
 

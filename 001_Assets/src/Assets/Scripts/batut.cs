@@ -65,15 +65,15 @@ public class batut : entity {
         float sdy = 52;
 
         if (!is_helpmode) {  
-            atl_top = atlas.create_single(base.transform, texpack.tu_byname("trampoline_anim"), new Vector2(2, 3), new Vector2(0.4987593f, (49 + sdy) / 169));
+            atl_top = atlas.create_single(transform, texpack.tu_byname("trampoline_anim"), new Vector2(2, 3), new Vector2(0.4987593f, (49 + sdy) / 169));
             atl_top.SetCadr(2f);
-            atl_bot = atlas.create_single(base.transform, texpack.tu_byname("trampoline"), new Vector2(1, 1), new Vector2(0.49896908f, (153 + sdy) / 231));
+            atl_bot = atlas.create_single(transform, texpack.tu_byname("trampoline"), new Vector2(1, 1), new Vector2(0.49896908f, (153 + sdy) / 231));
 
-            atl_blink = atlas.create(base.transform, new Vector3(0, 0, -0.3f), Resources.Load("tex/objects/tramp_over_gloss") as Texture2D, 1);
+            atl_blink = atlas.create(transform, new Vector3(0, 0, -0.3f), Resources.Load("tex/objects/tramp_over_gloss") as Texture2D, 1);
             atl_blink.make_atlasset(0, new Vector2(0, 128), new Vector2(256, 128), new Vector2(3, 3), new Vector2(128, 37 + sdy / 1.3f));
             atl_blink.SetScale(new Vector2(1.56f, 1.3f) * 0.3f * gscla);
         } else {
-            atl_bot = atlas.create_single(base.transform, texpack.tu_byname("trampoline_training"), new Vector2(1, 1), new Vector2(0.5f, 0.45f));
+            atl_bot = atlas.create_single(transform, texpack.tu_byname("trampoline_training"), new Vector2(1, 1), new Vector2(0.5f, 0.45f));
             atl_bot.SetColorizedShader();
         }
 
@@ -117,15 +117,15 @@ public class batut : entity {
                 float anlc = logic.a_norm(antgl - Mathf.PI / 2 - rt);
 
                 if (Mathf.Abs(anlc) < Mathf.PI / 2) {
-                    Vector2 vel = trintakle.w.rigidbody.velocity;
-                    trintakle.w.rigidbody.velocity = logic.vrot(vel, Mathf.PI - anlc*2) * pw * 1.0f;
+                    Vector2 jvel = trintakle.w.rigidbody.velocity;
+                    trintakle.w.rigidbody.velocity = logic.vrot(jvel, Mathf.PI - anlc*2) * pw * 1.0f;
                     trintakle.w.jbody.make_animation(cmpr_anim.a_batut);
                     trintakle.w.jbody.pdir = rt;
                     trintakle.w.come_thru_tlprt( -1);
-                    print("batut j vel:" + vel);                    
+                    print("batut j vel:" + jvel);                    
 
                     rel_tm = 3;
-                    vel = logic.intersect_pos(ct - tti, ct + tti, p1, p0);
+                    jvel = logic.intersect_pos(ct - tti, ct + tti, p1, p0);
                     if (!is_helpmode) { 
                         particler p = particler.create(new Vector3(ps.x, ps.y, -1.8f), 9, 20, 1.3f);
                         p.transform.eulerAngles = new Vector3(0, 0, rot);

@@ -201,8 +201,8 @@ public class coin : entity {
         int[] fik = new int[(n + 1) * 3 * 2];
         for (int i = 0; i <= n; i++) {
             f = (0.25f - (0 + i) * uz) * Mathf.PI * 2;
-            Vector2 ps = new Vector2(Mathf.Cos(f), Mathf.Sin(f));
-            fva[i * 2] = ps * r1; fva[i * 2 + 1] = ps * r2;
+            Vector2 dir = new Vector2(Mathf.Cos(f), Mathf.Sin(f));
+            fva[i * 2] = dir * r1; fva[i * 2 + 1] = dir * r2;
         }
 
         for (int i = 0; i < n; i++) {

@@ -134,10 +134,10 @@ public class elcity : entity {
             if (elc_once && is_ready && logic.is_dot_inarect(tpos, rct, pxy, rot * Mathf.PI / 180)) { make_off(true); }
     }   }
 
-    public void make_off(bool is_agada) {
-        if (is_agada) { 
+    public void make_off(bool is_off) {
+        if (is_off) { 
             t_on = 0; t_off = 10.0f; sounds.play(snd.selcity_fade); } 
         else { t_on = rt_on; t_off = rt_off; }
-        is_ready = !is_agada;
+        is_ready = !is_off;
     }
 }

@@ -95,7 +95,7 @@ public class elcity_death_light : MonoBehaviour {
 		}
 
 		Vector2 pp0;
-		pp0=(Vector2)camcontrol.gcam.transform.position;
+		pp0=camcontrol.gcam.transform.position;
 		float ugg=camcontrol.r_cscl;
 		Vector2 pp1=pp0+apos*ugg;
 		transform.position=new Vector3(pp1.x,pp1.y,-5f);

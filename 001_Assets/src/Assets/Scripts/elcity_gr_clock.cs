@@ -22,7 +22,6 @@ public class elcity_gr_clock:elcity_graph
 	{
 		float stt=hnd.elc_sh;
 		Vector2 sz=hnd.sz;
-		float wcf=world.g_wscl();
 		float sscl=1;
 		cl_base.localScale=new Vector3(sscl,sscl,1);
 
@@ -100,7 +99,6 @@ public class elcity_gr_clock:elcity_graph
 	}
 
 	void Update () {
-		float dt=Time.deltaTime;
 			
 		cl_hold.eulerAngles=new Vector3(0,0,0);
 	}

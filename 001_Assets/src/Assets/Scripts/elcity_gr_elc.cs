@@ -39,7 +39,6 @@ public class elcity_gr_elc:elcity_graph
 	{
 		float stt=hnd.elc_sh;
 		Vector2 sz=hnd.sz;
-		float wcf=world.g_wscl();
 		
 		float sscl=entity.gscl;
 		
@@ -156,11 +155,7 @@ public class elcity_gr_elc:elcity_graph
 		
 		el_sin+=41.1f*dt;
 		
-		int k;
 	
-		Vector2 a_gl=tr_hold_0.position;
-		Vector2 b_gl=tr_hold_1.position;
-		Vector2 axis_gl=(a_gl+b_gl)*0.5f;
 
 		
 		

@@ -41,13 +41,12 @@ public class fps_show : MonoBehaviour {
 	}
 
 	void Update() {
-		Vector2 pp0=(Vector2)control.w.mcam.position;
+		Vector2 pp0=control.w.mcam.position;
 		transform.position=(Vector3)pp0+fpsp;
 		frames++;
 		float uyt2=Time.realtimeSinceStartup;
 		if (uyt2>lastInterval+updateInterval) {
 			float fps=(frames+0)/(uyt2-(float)lastInterval);
-			float ms=1000.0f/Mathf.Max(fps,0.00001f);
 			ml.SetText(""+Mathf.Round(fps)+" fps");
 			frames=0;
 			lastInterval=uyt2;

@@ -27,31 +27,23 @@ public class logic {
             float py=(b0*k1-b1*k0)/dx;
         
             //是否在线段上
-            bool l=false;
-            bool ll=false;
-            bool lv=false;
-            bool ld=false;
         
             b=true;
             if((p1.x<p2.x && (px<p1.x-0.0001f||px>p2.x+0.0001f))
                 ||(p1.x>p2.x && (px>p1.x+0.0001f||px<p2.x-0.0001f))){
                 b=false;
-                l=true;
             }
             if((p1.y<p2.y && (py<p1.y-0.0001f||py>p2.y+0.0001f))
                 ||(p1.y>p2.y && (py>p1.y+0.0001f||py<p2.y-0.0001f))){
                 b=false;
-                ll=true;
             }
             if((d1.x<d2.x && (px<d1.x-0.0001f||px>d2.x+0.0001f))
                 ||(d1.x>d2.x && (px>d1.x+0.0001f||px<d2.x-0.0001f))){
                 b=false;
-                lv=true;
             }
             if((d1.y<d2.y && (py<d1.y-0.0001f||py>d2.y+0.0001f))
                 ||(d1.y>d2.y && (py>d1.y+0.0001f||py<d2.y-0.0001f))){
                 b=false;   
-                ld=true;
             }
         }
         return b;
@@ -208,7 +200,7 @@ public class logic {
     public static Vector3[] vc22vc3(Vector2[] vc2){
         Vector3[] vc3=new Vector3[vc2.Length];
         for(int v=0;v<vc2.Length;v++){
-            vc3[v]=(Vector3)vc2[v];
+            vc3[v]=vc2[v];
         }
         return vc3;
     }

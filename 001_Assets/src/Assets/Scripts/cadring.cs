@@ -23,7 +23,6 @@ public class cadring : MonoBehaviour
 		Texture2D tx= (Texture2D) renderer.material.mainTexture;
 		tex_sz = new Vector2(tx.width,tx.height);
 
-		int sz = uv.Length;
 		c_st = uv[2];
 		c_sz = uv[1]-uv[2];
 	} 
@@ -34,7 +33,7 @@ public class cadring : MonoBehaviour
 	}
 	
 	public void SetTexture( Texture2D tx ) {
-		renderer.material.mainTexture =	(Texture) tx;
+		renderer.material.mainTexture =	tx;
 		tex_sz = new Vector2(tx.width,tx.height);
 	}
 	

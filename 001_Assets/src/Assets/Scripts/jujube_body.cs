@@ -508,16 +508,16 @@ public class jujube_body : MonoBehaviour
 		if(!world.w.is_helpmode)
 		{
 			pcr_pot=particler.create(new Vector3(0,0,0),10,0,1000);
-			pcr_pot.transform.parent=base.transform;
+			pcr_pot.transform.parent=transform;
 			pcr_pot.transform.localPosition=new Vector3(0,0,-3);
 			pcr_trc=particler.create(new Vector3(0,0,0),11,0,1000);
-			pcr_trc.transform.parent=base.transform;
+			pcr_trc.transform.parent=transform;
 			pcr_trc.transform.localPosition=new Vector3(0,0,1);
 			
 			//----
 			GameObject obj2=GameObject.Instantiate(Resources.Load("objs/_takles/trtrail")) as GameObject;
 			obj2.name="rail trace";
-			obj2.transform.parent=base.transform;
+			obj2.transform.parent=transform;
 			obj2.transform.localPosition=new Vector3(0,0,0.4f);
 			trtrace=obj2.GetComponent<TrailRenderer>();
 		}
@@ -540,7 +540,7 @@ public class jujube_body : MonoBehaviour
 		GameObject obj1=new GameObject();
 		obj1.name="bottom form";
 		tf_bot=obj1.transform;
-		tf_bot.parent=base.transform;
+		tf_bot.parent=transform;
 		tf_bot.localPosition=new Vector3(0,0,-0.1f);
 		
 		string atlnm=world.w.is_helpmode?"char_atl_training":"char_atl";
@@ -605,7 +605,7 @@ public class jujube_body : MonoBehaviour
 		GameObject obj2=new GameObject();
 		obj2.name="top form";
 		tf_top=obj2.transform;
-		tf_top.parent=base.transform;
+		tf_top.parent=transform;
 		tf_top.localPosition=new Vector3(0,0,-0.3f);
 		
 		MeshRenderer mrdrt=obj2.AddComponent<MeshRenderer>();
@@ -720,10 +720,6 @@ public class jujube_body : MonoBehaviour
 	{
 		//--------
 		int a_cnt=20;
-		Vector2[] vb4=new Vector2[4];
-		Vector2[] vh4=new Vector2[4];
-		Vector2[] vb4_1=new Vector2[4];
-		Vector2[] vh4_1=new Vector2[4];
 		
 		jbcom1=new int[a_cnt];
 		jbcom_cnt=new int[a_cnt];
@@ -1653,7 +1649,6 @@ public class jujube_body : MonoBehaviour
 	/// </summary>
 	public void explore_anim_eyes()
 	{
-		float dl=Time.deltaTime;
 		//-----
 		Vector2 v00=new Vector2(0.18f,0.36f);
 		Vector2 lev=rb_leyb.velocity;
@@ -1879,7 +1874,6 @@ public class jujube_body : MonoBehaviour
 	/// </summary>
 	public void explore_form()
 	{
-		float dl=Time.deltaTime;
 		bool nz=false;
 		if(!is_dbg_lockform)
 		{
@@ -1924,7 +1918,6 @@ public class jujube_body : MonoBehaviour
 	{
 		float dl=Time.deltaTime;
 		float dlk=1.6f*dl;
-		bool nc=false;
 		Vector2 vgph=atl_eyegray.transform.localPosition;	Vector2 vleh=atl_leye.transform.localPosition;	Vector2 vlls=atl_leye.transform.localScale;		Vector2 vreh=atl_reye.transform.localPosition;	Vector2 vrls=atl_reye.transform.localScale;
 		Vector2 vlbh=atl_leyb.transform.localPosition;	float vlbs=atl_leyb.transform.localScale.y;		Vector2 vrbh=atl_reyb.transform.localPosition;	float vrbs=atl_reyb.transform.localScale.y;
 		Vector2 vlwh=atl_lbrow.transform.localPosition;	float vlwr=atl_lbrow.transform.localEulerAngles.z;	Vector2 vrwh=atl_rbrow.transform.localPosition;	float vrwr=atl_rbrow.transform.localEulerAngles.z;

@@ -1720,8 +1720,8 @@ public class jujube_body : MonoBehaviour
 	/// </summary>
 	public void explore_anim_free()
 	{
-		bool x1=false;
-		bool x2=false;
+		bool is_aim=false;
+		bool is_wait=false;
 		float dl=Time.deltaTime;
 		switch(c_pose)
 		{
@@ -1764,8 +1764,8 @@ public class jujube_body : MonoBehaviour
 			{
 				float dst_k=jtakle.stretch_k_from(world.w.is_helpmode ? help_sym.mp : control.mp);
 				float dst_k1=0.35f;
-				x1=dst_k>dst_k1;
-				if(x1)
+				is_aim=dst_k>dst_k1;
+				if(is_aim)
 				{
 					fcom_n=jbcoms[jbcom1[(int)cmpr_anim.a_aim1]];
 					fcom_s=jbcoms[jbcom1[(int)cmpr_anim.a_tensed1]];
@@ -1773,7 +1773,7 @@ public class jujube_body : MonoBehaviour
 				}
 			}else
 			{
-				x2=true;
+				is_wait=true;
 				if(pvel.y<bub_bx_hv)
 				{
 					if(bub_bx_hv>0)
@@ -1800,7 +1800,7 @@ public class jujube_body : MonoBehaviour
 		case j_pose.p_tensed2:
 			fcom_n=jbcoms[jbcom1[(int)cmpr_anim.a_tensed2]];
 			
-			x2=true;
+			is_wait=true;
 		break;
 		case j_pose.p_tensed3:
 			
@@ -1833,7 +1833,7 @@ public class jujube_body : MonoBehaviour
 			}
 		break;
 		}
-		if(x2)
+		if(is_wait)
 		{
 			tm_wait+=dl;
 			if(tm_wait>=0)

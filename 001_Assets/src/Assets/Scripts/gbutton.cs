@@ -512,8 +512,6 @@ public class gbutton : MonoBehaviour {
 		float thk = 1;
 		float thk2 = 1;
 		
-		float thk3 = 0;
-		
 		if(b_vis_k>0 && !b_visible){
 			
 			b_vis_k -= dt*6.3f;
@@ -653,18 +651,7 @@ public class gbutton : MonoBehaviour {
 		
 		atl.resize_atlas(1);
 
-		Vector2 bk_ts = new Vector2(0, 256);
-		Vector2 bk_tsz = new Vector2(256, 256);
-		
-		Vector2 bk_stsz = new Vector2(1, 1);
-		
-		Vector2 bk_msc_ts = new Vector2(128, 128);
-		
 		int tx = 0;
-		
-		int tlvl = world.w.room%world.max_room;
-		
-		Vector2 ofs = new Vector2(0,0);
 		
 		float cr = 0.5f;
 		

@@ -397,7 +397,7 @@ public class gbutton : MonoBehaviour {
 		vl_bll = new Vector2[bll_cnt];
 		
 		for(int i=0;i<bll_cnt;i++){
-			float fl = 0.2f + Random.value*0.5f;
+			float sc = 0.2f + Random.value*0.5f;
 			
 			if(i==0) {
 				al_bll[i] = atlas.create(this.transform, new Vector3(0,0,0), Resources.Load("tex/gui/bubble_part") as Texture2D, 1);
@@ -408,7 +408,7 @@ public class gbutton : MonoBehaviour {
 			}
 			
 			al_bll[i].transform.localPosition = new Vector3((0.5f-Random.value)*2*bsz.x, (0.5f-Random.value)*2*bsz.y, -0.05f);
-			al_bll[i].transform.localScale = new Vector3(fl,fl,1f);
+			al_bll[i].transform.localScale = new Vector3(sc,sc,1f);
 			
 			vl_bll[i] = new Vector2((0.5f-Random.value)*2f, (0.5f-Random.value)*2f);
 			

@@ -41,10 +41,10 @@ public class splash_screens_1st : MonoBehaviour {
         float hh = Screen.height;
         float ww = Screen.width;
 
-        float eee = ((ww / hh) / 1.5f);
-        if (eee < 1)
-            eee = 1;
-        al_splash.SetScale(960f / ssz * eee);
+        float asp_k = ((ww / hh) / 1.5f);
+        if (asp_k < 1)
+            asp_k = 1;
+        al_splash.SetScale(960f / ssz * asp_k);
     }
     else
     {

@@ -202,7 +202,6 @@ public class entity : MonoBehaviour {
 
 	//------
 	static public entity find_neardanger(Vector2 _p0) {
-		Vector2 nd   = _p0;
 		float   near = 999;
 
 		entity ndng = null;
@@ -213,7 +212,6 @@ public class entity : MonoBehaviour {
 				float d = (_p0 - dp).magnitude;
 				if (d < near) {
 					near = d;
-					nd   = dp;
 					ndng = e;
 				}
 			}
@@ -224,7 +222,6 @@ public class entity : MonoBehaviour {
 
 	//------
 	static public entity find_candy(Vector2 _p0) {
-		Vector2 nd   = _p0;
 		float   near = 999;
 
 		entity candy = null;
@@ -235,7 +232,6 @@ public class entity : MonoBehaviour {
 				float d = (_p0 - cp).magnitude;
 				if (d < near) {
 					near = d;
-					nd   = cp;
 					candy = e;
 				}
 			}
@@ -248,7 +244,7 @@ public class entity : MonoBehaviour {
 	static public entity find_danger4al(float _an, float _dan, float _ln, Vector2 _tp) {
 		entity n_ent = null;
 		float near = _ln;
-		_dan = _dan / (float)Mathf.PI;
+		_dan = _dan / Mathf.PI;
 
 		foreach (entity e in objs) {
 			if (e && e.is_danger) {
@@ -257,7 +253,7 @@ public class entity : MonoBehaviour {
 				Vector2 pp = ep - _tp;
 				float mg = pp.magnitude;
 				if (mg < near) {
-					float aan = (((float)Mathf.Atan2(pp.y, pp.x) - _an)) / (float)Mathf.PI;
+					float aan = (Mathf.Atan2(pp.y, pp.x) - _an) / Mathf.PI;
 					while(aan < -1) aan += 2;
 					while(aan >  1) aan -= 2;
 
@@ -399,8 +395,6 @@ public class finish : entity {
 	public override entity init(Obj ac) { 
 		transform.position = world.v3accurate(new Vector3(ps.x, ps.y, 1.0f));
 
-		float rad = 1.2f;
-
 			if (!is_helpmode) {
 				atl = atlas.create_single(this.transform, texpack.tu_byname("house"), 
 			                      new Vector2(1, 2), new Vector2(0.545f, 0.385f));
@@ -417,7 +411,6 @@ public class finish : entity {
 
 		is_ready  = true;
 		is_topct  = true;
-		bool is_shrb = false;
 		d_sin = 0;
 
 		w = this;
@@ -477,8 +470,6 @@ public class spike : entity {
 	//-------
 	public override entity init(Obj ac) { 
 		transform.position = world.v3accurate(new Vector3(ps.x, ps.y, 1.0f));
-
-		float rad = 1.2f;
 
 		is_danger = true;
 		atl = atlas.create_single(this.transform, texpack.tu_byname("barrier"));
@@ -655,14 +646,14 @@ public class teleport : entity {
 			Vector2 l1 = tk.ppos1;
 			
 			Vector2 tt = transform.position;
-			float arot = ((float)transform.eulerAngles.z) * (float)Math.PI / 180.0f;
+			float arot = transform.eulerAngles.z * (float)Math.PI / 180.0f;
 			Vector2 axy = new Vector2(Mathf.Cos(arot), Mathf.Sin(arot)) * 1.7f;
 			Debug.DrawLine(tt - axy, tt + axy, Color.green);
 
 			if ((logic.intersect(tt - axy, tt + axy, wp, l1))) {
 				// rotate with arot
 				Vector2 line = l1 - wp;
-				float  anglr = logic.a_norm((float)Mathf.Atan2(line.y, line.x) - (float)Math.PI / 2 - arot);
+				float  anglr = logic.a_norm(Mathf.Atan2(line.y, line.x) - (float)Math.PI / 2 - arot);
 
 				if (Mathf.Abs(anglr) < (float)Math.PI / 2) {
 					Vector2 dlt = (Vector2)(mirr.transform.position - transform.position);
@@ -684,7 +675,7 @@ public class teleport : entity {
 				
 			} else if ((tk.jbody.c_anm == cmpr_anim.a_free && logic.intersect(tt - axy, tt + axy, wp, wp + vl * 0.7f))) {
 				Vector2 line = l1 - wp;
-				float  angle = logic.a_norm((float)Mathf.Atan2(line.y, line.x) - (float)Math.PI / 2 - arot);
+				float  angle = logic.a_norm(Mathf.Atan2(line.y, line.x) - (float)Math.PI / 2 - arot);
 				
 				if (Mathf.Abs(angle) < (float)Math.PI / 2 && !jtakle.twalling && trintakle.w.jt_conn_cnt == 0) {
 					tk.jbody.make_animation(cmpr_anim.a_teleport_in);

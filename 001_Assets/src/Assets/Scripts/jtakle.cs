@@ -166,16 +166,14 @@ public class jtakle : MonoBehaviour
           len = (0.7f + dmn_l) * len * len;
 
           if (llay > len)            
-            { Vector2 df0, pp0, pp1, j0, j1;
+            { Vector2 df0, pp1;
               float ang;
               float angd;
 
               df0 = difv / llay * len;
               ang = Mathf.Atan2(difv.y, difv.x);
-              angd = ang * 180 / 3.1415927f;
-              pp0 = trinp + df0;
+              angd = ang * 180 / Mathf.PI;
               pp1 = trinp + df0;
-              j0 = mp;
  
               al_takl.SetVisible(true); is_vis = true;
               float spr_ang;
@@ -346,7 +344,6 @@ public class jtakle : MonoBehaviour
                   else if (jt_connb != null && chains_cnt < chains_max_cnt && llay > (llcr + chain_len * 1) * mcff)
                       make_add_chain(pin_pos());
                   float kst = trintakle.w.jts_len;
-                  float tlen = chain_len * chains_max_cnt * 0.64f;
                   if (llay > kst && jt_connb != null)
                     { 
                       Vector3 v0;

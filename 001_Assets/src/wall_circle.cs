@@ -108,8 +108,6 @@ public class wall_circle : entity {
             float ang = -Mathf.PI * 2 / wcr_pcnt * i;
             //place walls in shape of circle
             Vector2 v = new Vector2(Mathf.Cos(ang) * wcr_rad, Mathf.Sin(ang) * wcr_rad * wcr_h);
-            float vang = Mathf.Atan2(v.y, v.x) * 180 / Mathf.PI;
-            float vmag = v.magnitude;
             wall wl = (wall)entity.create("wall", ps + v, new Vector2(1f, 1f), ac);
             wl.is_wallcircle = true;
             wl.transform.parent = tr_rotator;

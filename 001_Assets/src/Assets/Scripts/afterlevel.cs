@@ -241,17 +241,17 @@ by_time_num_pos = new Vector3( 14.3f -pos_corr.x +by_x_off, 17.7f*y_off -pos_cor
 total_lb_pos = new Vector3( 10.0f -pos_corr.x, 15.5f*y_off -pos_corr.y -rot_R +yam_off, -11);
 total_num_pos = new Vector3( 10.0f -pos_corr.x, 13.2f*y_off -pos_corr.y -rot_R, -11);
 
-by_level_num.SetText( string.Empty+Mathf.Floor(world.w.pts_01) ); by_level_num.MakeBMFont(); by_level_num.transform.localPosition = by_level_num_pos; world.t2ahueyte(by_level_num.transform);
-by_level_lb.MakeBMFont(); by_level_lb.transform.localPosition = by_level_lb_pos; world.t2ahueyte(by_level_lb.transform);
+by_level_num.SetText( string.Empty+Mathf.Floor(world.w.pts_01) ); by_level_num.MakeBMFont(); by_level_num.transform.localPosition = by_level_num_pos; world.t2accurate_half(by_level_num.transform);
+by_level_lb.MakeBMFont(); by_level_lb.transform.localPosition = by_level_lb_pos; world.t2accurate_half(by_level_lb.transform);
 
-by_crystals_num.SetText( string.Empty+Mathf.Floor(world.w.pts_02) ); by_crystals_num.MakeBMFont(); by_crystals_num.transform.localPosition = by_crystals_num_pos; world.t2ahueyte(by_crystals_num.transform);
-by_crystals_lb.MakeBMFont(); by_crystals_lb.transform.localPosition = by_crystals_lb_pos; world.t2ahueyte(by_crystals_lb.transform);
+by_crystals_num.SetText( string.Empty+Mathf.Floor(world.w.pts_02) ); by_crystals_num.MakeBMFont(); by_crystals_num.transform.localPosition = by_crystals_num_pos; world.t2accurate_half(by_crystals_num.transform);
+by_crystals_lb.MakeBMFont(); by_crystals_lb.transform.localPosition = by_crystals_lb_pos; world.t2accurate_half(by_crystals_lb.transform);
 
-by_time_num.SetText( string.Empty+Mathf.Floor(world.w.pts_03) ); by_time_num.MakeBMFont(); by_time_num.transform.localPosition = by_time_num_pos; world.t2ahueyte(by_time_num.transform);
-by_time_lb.MakeBMFont(); by_time_lb_pos.y = by_crystals_lb_pos.y*2 - by_level_lb_pos.y; by_time_lb.transform.localPosition = by_time_lb_pos; world.t2ahueyte(by_time_lb.transform);
+by_time_num.SetText( string.Empty+Mathf.Floor(world.w.pts_03) ); by_time_num.MakeBMFont(); by_time_num.transform.localPosition = by_time_num_pos; world.t2accurate_half(by_time_num.transform);
+by_time_lb.MakeBMFont(); by_time_lb_pos.y = by_crystals_lb_pos.y*2 - by_level_lb_pos.y; by_time_lb.transform.localPosition = by_time_lb_pos; world.t2accurate_half(by_time_lb.transform);
 
-total_num.SetText( string.Empty+Mathf.Floor(world.w.pts_04) ); total_num.transform.localPosition = total_num_pos; world.t2ahueyte(total_num.transform);
-total_lb.MakeBMFont(); total_lb.transform.localPosition = total_lb_pos; world.t2ahueyte(total_lb.transform);
+total_num.SetText( string.Empty+Mathf.Floor(world.w.pts_04) ); total_num.transform.localPosition = total_num_pos; world.t2accurate_half(total_num.transform);
+total_lb.MakeBMFont(); total_lb.transform.localPosition = total_lb_pos; world.t2accurate_half(total_lb.transform);
 
 Color R_col = new Color(0.3254902f,0.1843137f,0,1);
 by_level_num.SetColor( R_col ); by_level_lb.SetColor( R_col );
@@ -533,7 +533,7 @@ total_num.transform.localPosition = new Vector3(mf_x+pos*(total_num_pos.x - mf_x
 
  if ( tm_tms1 <= 0 )
   {
-  total_lb.transform.localScale = new Vector3(1,1,1); total_lb.transform.localPosition = total_lb_pos; world.t2ahueyte(total_lb.transform);
+  total_lb.transform.localScale = new Vector3(1,1,1); total_lb.transform.localPosition = total_lb_pos; world.t2accurate_half(total_lb.transform);
   total_num.transform.localScale = new Vector3(1,1,1); total_num.transform.localPosition = total_num_pos;
   menus.spark_at( (Vector2)total_num.transform.position );
    tm_in = true;

@@ -290,7 +290,7 @@ public class world : MonoBehaviour {
 	}
 
 	// on pixel centres (centred texts)
-	public static void t2ahueyte(Transform tr) {
+	public static void t2accurate_half(Transform tr) {
 		Vector3 p=tr.position;
 		tr.position=new Vector3(px_round(p.x,0.5f),px_round(p.y,0.5f),p.z);
 	}

@@ -331,11 +331,8 @@ public class menus: MonoBehaviour
     float wscl = world.g_wscl();
     Vector2  vs = new Vector2(0,0);
     
-    float gape3 = 0.04f;
-    float gape4 = 0.06f;
     float fgy = 2.2f;
      
-    gbutton lgb;
     
     if(world.w.is_helpmode)
     {
@@ -408,14 +405,11 @@ public class menus: MonoBehaviour
     clear_menu();
     level_select.hide();
 
-    float wscl = world.g_xscl();
     
     world.w.level = 0;
 
 
-    float y0 = -17.5f+5;
     
-    float ay = 4.2f*wscl;
 
     
     room_select.create();
@@ -579,14 +573,12 @@ public class menus: MonoBehaviour
   }
   public static void make_final_menu()
   {
-    float wscl = world.g_xscl();
     afterlevel.create();
   }
   
   
   public static void freeze_buttons()
   {
-    gbutton[] arr = gbutton.buttons;
     for(int i=0; i<gbutton.oj_cnt; i++)
     {
       gbutton gb = gbutton.buttons[i];
@@ -604,7 +596,6 @@ public class menus: MonoBehaviour
   
   public static void unfreeze_buttons()
   {
-    gbutton[] arr = gbutton.buttons;
     for(int i=0; i<gbutton.oj_cnt; i++)
     {
       gbutton gb = gbutton.buttons[i];

@@ -118,7 +118,7 @@ public class control : MonoBehaviour {
         if (show_landingpage.touch_behaviour()) { }
         if (gbutton.touch_behaviour()) { } else
 		if ((menus.is_show==false)&&(world.w.cond==world_cond.play)) {
-			if ((bool)trintakle.w && world.w.is_helpmode==false) {
+			if (trintakle.w && world.w.is_helpmode==false) {
 				trintakle.w.touch_this();
 			}		
 			if (slidetrace!=null) {

@@ -39,7 +39,7 @@ public class dialog : MonoBehaviour
 	
 	public static void close()
 	{
-		if( (bool)w ) {
+		if( w ) {
 			if( w.gb_a ) gbutton.remove_button( w.gb_a );
 			if( w.gb_b ) gbutton.remove_button( w.gb_b );
 			if( w.gb_c ) gbutton.remove_button( w.gb_c );

@@ -34,7 +34,7 @@ public class coin_place : MonoBehaviour {
 	}
 	
 	public static void delete() {
-		if ((bool)w) {
+		if (w) {
 			Destroy(w.gameObject);
         }
     }

@@ -132,7 +132,6 @@ public class dialog : MonoBehaviour
 			gb_c.make_label( lb_c_tx, 0.15f, 0 );
 		}
 		
-		bool	need_substr = true;
 		switch( dtype ){
 			case dlg.d_reset:	
 				lb_txt0 = string.Empty; lb_txt1 = world.string4key("dlg_reset_text");

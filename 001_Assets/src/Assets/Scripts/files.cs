@@ -93,10 +93,6 @@ public class files : MonoBehaviour {
 		
 		for (int q = 0; q < prc_num; q++)
 		{
-			Obj ac = ldata.levelXmlData.obj[q];
-			
-			string tp = ac.type;
-			
 			create_by_ac(ldata.levelXmlData.obj[q]);
 		}
 		

@@ -41,7 +41,6 @@ public class coin_place : MonoBehaviour {
 
     private void init()
     {
-        int tsi = world.w.room % world.max_room;
         int fsnum = 0;
 
         al_place = null;

@@ -181,8 +181,8 @@ public class dialog : MonoBehaviour
 		{
 			lb_text1.SetText( pls_txt );
 			
-			float dt = lb_text1.lb_mesh.renderer.bounds.extents.x;
-			if( dt > wide ) 
+			float ext_x = lb_text1.lb_mesh.renderer.bounds.extents.x;
+			if( ext_x > wide ) 
 			{
 				pls--;
 				int i0 = i, pl0 = pls;

@@ -236,20 +236,20 @@ public class info_room {
 
 
 	public static int levels_comleted(){
-		int star_cnt = 0;
+		int lv_cnt = 0;
 		for(int rn=0;rn<world.max_room;rn++) 
 		for(int lv=0;lv<world.max_level;lv++) 
-			if(rooms[rn+1].levels[lv].is_completed) star_cnt++;
+			if(rooms[rn+1].levels[lv].is_completed) lv_cnt++;
 			
-		return star_cnt;
+		return lv_cnt;
 	}
 	
 	public static int lvlcomplete_inroom(int _rn){
-		int star_cnt = 0;
+		int lv_cnt = 0;
 		for(int lv=0;lv<world.max_level;lv++) 
-			if(rooms[_rn+1].levels[lv].is_completed) star_cnt++;
+			if(rooms[_rn+1].levels[lv].is_completed) lv_cnt++;
 		
-		return star_cnt;
+		return lv_cnt;
 	}
 
 	public static bool last_room_completed(){

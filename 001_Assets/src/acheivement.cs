@@ -96,7 +96,6 @@ public class acheivement : MonoBehaviour {
         if (world.is_android || world.is_andr_nook) {
             return;
         }
-        string achid = string.Empty;
     }
 
     public static void auth_result(bool success) {

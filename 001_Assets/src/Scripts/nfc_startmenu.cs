@@ -61,7 +61,6 @@ public class nfc_startmenu : MonoBehaviour
 		
 		if (control.tcount() != 0) {
 			int t = control.ttouch(0);
-			Vector2 m = control.mp_cl;
 		}
 		return false;
 	}
@@ -97,7 +96,6 @@ public class nfc_startmenu : MonoBehaviour
 		
 		float topy = 18.3f;
 		float midx = -10f;
-		float spsl = 3.2f;
 		
 		float spc = 0.39f;
 		
@@ -190,11 +188,6 @@ public class nfc_startmenu : MonoBehaviour
 			world.t2accurate(gb_aboutUS.transform);
 		}
 
-		float bt = 1f;
-		if (texpack.is_android) {
-			bt = 160f/150f;
-		}
-		
 		bg_vol = 1f;
 
 		sounds.play_bg(snd_bg.smusic_menu, 1f);
@@ -209,7 +202,6 @@ public class nfc_startmenu : MonoBehaviour
 		if (!world.is_freemium && w.gb_unlock != null)
 			gbutton.remove_button(w.gb_unlock);
 
-		float dt = Time.deltaTime;
 		control.is_idle = false;
 		
 		if (is_fbfirstpost > 0) {

@@ -251,8 +251,6 @@ public class room_select : MonoBehaviour
 		b_ground = o.transform;
 		b_ground.parent = entity.ambience.transform;
 		
-		Vector2 vscl = new Vector2(6f, 1f);
-		
 		al_backg = atlas.create_single(b_ground, texpack.tu_byname("lvl_pack_back"), new Vector2(1f, 1f), new Vector2(0.0f, 0.5f));
 		al_backg.transform.localPosition = new Vector3(-30f*world.y2xk, 0f, 0.7f);
 		al_backg.SetTile(new Vector2(10f, 1f));

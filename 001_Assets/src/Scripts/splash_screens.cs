@@ -39,12 +39,6 @@ public class splash_screens : MonoBehaviour
 		ccr = 0;
 		cr_tm = 0f;
 		
-		int hi = Screen.height;
-		if (hi != 480 && hi != 960 && hi != 1024 && hi != 2048 && hi != 1136)
-			hi = 1024;
-		
-		int sct_h = hi;
-		
 		al_splash = atlas.create(transform, new Vector3(0f, 0f, 0f), Resources.Load("tex/gui/dortador_23") as Texture2D, 1);
 		al_splash.make_fullatlas();
 		al_splash.Awake();

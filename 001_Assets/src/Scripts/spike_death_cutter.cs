@@ -37,7 +37,7 @@ public class spike_death_cutter : MonoBehaviour
 		float YY0 = -14f;
         float r0 = 12f;
         float ELLY = 0.5f;
-		float a1 = (float)q* Mathf.PI;
+		float a1 = q* Mathf.PI;
 		Vector2 _vv = new Vector2(Mathf.Cos(a1)*r0, YY0 + Mathf.Sin(a1)*ELLY*r0);
         if (hps != 0)
             _vv = new Vector2(-_vv.x, -_vv.y);

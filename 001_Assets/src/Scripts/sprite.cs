@@ -74,7 +74,7 @@ public class sprite : MonoBehaviour
 			if (use_real_size)
 			{
 				// увеличили до реального размера кадра текстуры
-				Vector2 curscl = (Vector2)transform.localScale;
+				Vector2 curscl = transform.localScale;
 				float c960 = 960f;
 				float xss = 15.0f/c960*scl_k_;
 				transform.localScale = new Vector3(tui0x/cadr_xs*curscl.x*xss, tui0y/cadr_ys*curscl.y*xss, 1);
@@ -94,7 +94,7 @@ public class sprite : MonoBehaviour
 
             cadrint = cd;
 
-            int c_nx = (int)cadr_xs, c_ny = (int)cadr_ys;
+            int c_nx = (int)cadr_xs;
             float xc = cd % c_nx;
             float yc = cadr_ys - cd / c_nx - 1;
             float xks = 1f/cadr_xs, yks = 1f/cadr_ys;

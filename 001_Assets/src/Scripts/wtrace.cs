@@ -29,7 +29,7 @@ public class wtrace : MonoBehaviour
         wtrace trc = (wtrace)aggo.AddComponent("wtrace");
 		
 		trc.tu = texpack.tu_byname ("fly_path");
-		trc.msh_texture = (Texture)trc.tu.texture();
+		trc.msh_texture = trc.tu.texture();
 		trc.msh_color = col;
 		trc.ulen = 38;
 		trc.dlen = 1.3f;
@@ -42,7 +42,7 @@ public class wtrace : MonoBehaviour
 		trc.msh_renderer.material = new Material(atlas.colorizedShader(mask!=null));//сборка шейдера для обумовленного случая
 		trc.msh_renderer.material.SetTexture("_MainTex", trc.msh_texture);
 		if(mask != null){
-        	trc.msh_renderer.material.SetTexture("_Mask", (Texture)mask);
+        	trc.msh_renderer.material.SetTexture("_Mask", mask);
 		}
 		trc.msh_renderer.material.color = col;
 

@@ -22,9 +22,9 @@ public class zoomshine : MonoBehaviour
         zom.Update();
 
         if (tpe == 1)
-            zom.renderer.material.mainTexture = (Texture)Resources.Load("tex/ambient/gum_effect_zoom_cut") as Texture2D;
+            zom.renderer.material.mainTexture = Resources.Load("tex/ambient/gum_effect_zoom_cut") as Texture2D;
         else if (tpe == 2)
-            zom.renderer.material.mainTexture = (Texture)Resources.Load("tex/ambient/gum_effect_zoom_el") as Texture2D;
+            zom.renderer.material.mainTexture = Resources.Load("tex/ambient/gum_effect_zoom_el") as Texture2D;
 
         zom.is_kolbasa = true;
 

@@ -161,7 +161,7 @@ public class level_select : MonoBehaviour {
     
     bool ret = false;
     
-    Vector2 pg_base = (Vector2)camcontrol.gcam.transform.position;
+    Vector2 pg_base = camcontrol.gcam.transform.position;
     if (control.tcount() != 0) {
       if (c_tch >= 0) {
         Vector2 cp = control.mp - pg_base;

@@ -80,12 +80,10 @@ public class level_select : MonoBehaviour {
   
   public static void make_lvl_gbutton(gbutton gb, int rm, int lv) {
     Vector3 sp = new Vector3(-555, 0, 0);
-    Vector3 panc = new Vector3(-555, 0, 0);
-    Vector3 gang = new Vector3(-555, 0, 0);
     
-    float qy0 = 10;
-    float qz0 = 15;
-    float qy2x = world.y2xk;
+    float cx = 10;
+    float cy = 15;
+    float y2x = world.y2xk;
     
     switch (rm) {
      case -1:
@@ -146,8 +144,8 @@ public class level_select : MonoBehaviour {
       break;
     }
     
-    sp.x = (sp.x - qy0) * qy2x + qy0;
-    sp.y = (sp.y - qz0) / world.xscl + qz0;
+    sp.x = (sp.x - cx) * y2x + cx;
+    sp.y = (sp.y - cy) / world.xscl + cy;
     
     if (sp.x > -500) {
       gb.transform.localPosition = new Vector3(sp.x, sp.y, -10);
@@ -188,11 +186,11 @@ public class level_select : MonoBehaviour {
         }
         
       } else {
-        int qtch = control.ttouch(0);
-        int qcnd = control.tcond(qtch);
-        if (qcnd == 1 || qcnd == 2) {
-          Vector2 cp = control.tpos(qtch, 0);
-          c_tch = qtch;
+        int tch = control.ttouch(0);
+        int tc = control.tcond(tch);
+        if (tc == 1 || tc == 2) {
+          Vector2 cp = control.tpos(tch, 0);
+          c_tch = tch;
           ct_pos = cp - pg_base;
           ct_pos1 = ct_pos;
           ct_pos2 = ct_pos1;
@@ -220,17 +218,17 @@ public class level_select : MonoBehaviour {
   }
   
   void Update () {
-    float qdt = Time.deltaTime;
+    float dt = Time.deltaTime;
     
     if (in_tm > 0) {
-      in_tm -= qdt;
+      in_tm -= dt;
       if (in_tm <= 0) {
         in_tm = 0;
         world.w.m_fader.transform.localPosition =
             new Vector3(-5555, -5555, -5555);
       }
-      float qk = in_tm / galaxy_can.tm_r2l0;
-      world.w.m_fader.renderer.material.color = new Color(0, 0, 0, qk);
+      float k = in_tm / galaxy_can.tm_r2l0;
+      world.w.m_fader.renderer.material.color = new Color(0, 0, 0, k);
     }
   }
 }

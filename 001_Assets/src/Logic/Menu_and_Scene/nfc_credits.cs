@@ -208,10 +208,10 @@ public class nfc_credits : MonoBehaviour {
 		}
 
 		// make active - in screen...
-		float token123 = gb_g5link.transform.position.y;
-		gb_g5link.make_active(token123 > -7 && token123 < 8);
-		token123 = gb_maxlink.transform.position.y;
-		gb_maxlink.make_active(token123 > -7 && token123 < 8);
+		float ly = gb_g5link.transform.position.y;
+		gb_g5link.make_active(ly > -7 && ly < 8);
+		ly = gb_maxlink.transform.position.y;
+		gb_maxlink.make_active(ly > -7 && ly < 8);
 
 	} // Update
 }

@@ -135,8 +135,7 @@ public class ExtendedUser : MonoBehaviour
 
     public static bool IsCanExecuteServerOperation()
     {
-        bool canExecute = true;
-        return canExecute;
+        return true;
     }
 
     // Login to Facebook and get user data

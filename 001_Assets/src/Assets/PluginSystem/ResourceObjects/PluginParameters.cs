@@ -101,7 +101,7 @@ public class PluginParameters
 		#if UNITY_WEBPLAYER
 		{
 			TextAsset textAsset = Resources.Load("PluginParams/plugin_config", typeof(TextAsset)) as TextAsset;
-			Stream stream = new MemoryStream((byte[])textAsset.bytes);
+			Stream stream = new MemoryStream(textAsset.bytes);
 			StreamReader reader = new StreamReader(stream);
 			pluginParameters = (PluginParameters) serializer.Deserialize(reader);
 			stream.Dispose();
@@ -148,7 +148,7 @@ public class PluginParameters
 			else
 			{
 				TextAsset textAsset = Resources.Load("PluginParams/plugin_config", typeof(TextAsset)) as TextAsset;
-				stream = new MemoryStream((byte[])textAsset.bytes);
+				stream = new MemoryStream(textAsset.bytes);
 				StreamReader reader = new StreamReader(stream);
 				pluginParameters = (PluginParameters) serializer.Deserialize(reader);
 				stream.Dispose();

@@ -106,12 +106,12 @@ public class FacebookData
 
             for (int i = 0; i < jsonFriends.Count; i++)
             {
-                UserData temp = ParseUserData((IDictionary)jsonFriends[i]);
-                if (temp == null)
+                UserData friendData = ParseUserData((IDictionary)jsonFriends[i]);
+                if (friendData == null)
                 {
                     return false;
                 }
-                userFriendsFacebookBaseInfo.Add(temp);
+                userFriendsFacebookBaseInfo.Add(friendData);
                 if (FacebookComponent.is_sortFriendsAlphabetic)
                 {
                     SortFriendsData();

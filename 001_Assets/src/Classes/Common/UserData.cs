@@ -39,14 +39,14 @@ public class VKData
 	
 	public static bool SetUserData(string jsonString)
 	{
-		IDictionary obj = null;
-		obj = (IDictionary) MiniJSON_dortador.jsonDecode(jsonString);
+		IDictionary jsonData = null;
+		jsonData = (IDictionary) MiniJSON_dortador.jsonDecode(jsonString);
 		Debug.Log("parse string " + jsonString);
 		try
 		{
-			if (obj.Contains("response"))
+			if (jsonData.Contains("response"))
 			{
-				IList response = (IList)obj["response"];
+				IList response = (IList)jsonData["response"];
 				if (response.Count > 0)
 				{
 					IDictionary oneUser = (IDictionary)response[0];

@@ -67,7 +67,7 @@ public class particler : MonoBehaviour
         }
 
         GameObject go = Object.Instantiate(Resources.Load("objs/_particles/" + str)) as
-                                    GameObject;
+                            GameObject;
         if (!go)
         {
             print("!no particle " + str);
@@ -75,8 +75,8 @@ public class particler : MonoBehaviour
 
         go.transform.parent = transform;
         go.transform.localPosition = new Vector3(0f,
-                                                         0f,
-                                                         0f);
+                                                 0f,
+                                                 0f);
         prs = go.GetComponent<ParticleSystem>();
         instr = cnt;
         p_tp = typ;
@@ -509,7 +509,7 @@ public class show_warning : MonoBehaviour
     public static show_warning create(Vector2 tpn, float trt)
     {
         GameObject go = Object.Instantiate(Resources.Load("objs/show_warning")) as
-                                    GameObject;
+                            GameObject;
         go.transform.parent = entity.amb_onlevel.transform;
         go.transform.position = tpn;
         show_warning sw = go.GetComponent<show_warning>();
@@ -526,8 +526,8 @@ public class show_warning : MonoBehaviour
         al_scull.localScale = new Vector3(sc, sc, 1f);
         float dst = 1.8f + Mathf.Abs(Mathf.Sin(tm * 4.2f)) * 0.4f;
         Vector2 apos = new Vector2(Mathf.Cos(rot),
-                                     Mathf.Sin(rot)) *
-                         dst;
+                                   Mathf.Sin(rot)) *
+                       dst;
         al_arrow.localPosition = apos;
         if (tm > lifetime0)
         {
@@ -628,7 +628,7 @@ public class slide_trace : MonoBehaviour
             for (int i = 1; i < d_cnt; i++)
             {
                 nangs[i] = logic.a_ler(angs[i - 1], angs[i], 0.5f) +
-                            1.57079637f;
+                           1.57079637f;
             }
 
             nangs[0] = nangs[1];
@@ -642,19 +642,19 @@ public class slide_trace : MonoBehaviour
                 if (i != 0)
                 {
                     wd = (1f - Mathf.Sin((-1f + i) /
-                                           (-1f + d_cnt) *
-                                           Mathf.PI *
-                                           0.5f)) *
-                           (0.13f + 0.18f * fill);
+                                         (-1f + d_cnt) *
+                                         Mathf.PI *
+                                         0.5f)) *
+                         (0.13f + 0.18f * fill);
                 }
 
                 int vi = i * 2;
                 Vector3 dp = dots[di];
                 float an = nangs[i];
                 Vector3 nv = new Vector3(Mathf.Cos(an),
-                                              Mathf.Sin(an),
-                                              0f) *
-                                  wd;
+                                         Mathf.Sin(an),
+                                         0f) *
+                             wd;
                 Debug.DrawLine(dp, dp - nv * 2f, Color.red);
                 newVertices[vi] = dp - nv;
                 newVertices[vi + 1] = dp + nv;

@@ -28,8 +28,8 @@ public class level_num : MonoBehaviour
         go.name = "level_num";
         go.transform.parent = entity.amb_onlevel.transform;
         go.transform.position = new Vector3(px,
-                                                    -15f / world.xscl + 1.9f,
-                                                    60f);
+                                            -15f / world.xscl + 1.9f,
+                                            60f);
         go.layer = 12;
         w = go.AddComponent<level_num>();
         w.init_ln();

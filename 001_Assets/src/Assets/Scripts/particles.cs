@@ -49,15 +49,15 @@ public class particl_mstars : MonoBehaviour
             float ang = 6.28318548f * Random.value;
             float spd = 1.3f + 3.5f * Random.value;
             als_vel[i] = new Vector2(Mathf.Cos(ang),
-                                       Mathf.Sin(ang)) *
-                           spd;
+                                     Mathf.Sin(ang)) *
+                         spd;
             als_lt[i] = lt_mx * (0.81f + 0.19f * Random.value);
             float sc = als_lt[i] / lt_mx;
             al_stars[i].transform.localPosition =
                 als_vel[i] * (0.12f + 0.26f * Random.value);
             al_stars[i].transform.eulerAngles = new Vector3(0f,
-                                                              0f,
-                                                              360f * Random.value);
+                                                            0f,
+                                                            360f * Random.value);
             al_stars[i].transform.localScale = new Vector3(sc, sc, 1f);
         }
     }

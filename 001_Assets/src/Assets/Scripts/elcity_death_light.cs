@@ -39,33 +39,33 @@ public class elcity_death_light : MonoBehaviour {
 			break;
 		}
 		Texture2D atex=texpack.tex4name("death_el_atlas_0"+al);
-		atlas aaa=atlas.create(entity.amb_onlevel.transform,new Vector3(0f,0f,0f),atex,1);
-		aaa.make_atlasset(0,p0,pp0, new Vector2(1f,3f), pdr0);
-		aaa.SetScale(0.5f);
-		aaa.SetVisible(stime==0f);
-		elcity_death_light edl=aaa.gameObject.AddComponent<elcity_death_light>();
-		edl.atl=aaa;
+		atlas datl=atlas.create(entity.amb_onlevel.transform,new Vector3(0f,0f,0f),atex,1);
+		datl.make_atlasset(0,p0,pp0, new Vector2(1f,3f), pdr0);
+		datl.SetScale(0.5f);
+		datl.SetVisible(stime==0f);
+		elcity_death_light edl=datl.gameObject.AddComponent<elcity_death_light>();
+		edl.atl=datl;
 		edl.ltm=0f;
 		edl.pre_tm=stime;
 		Vector2 p2;
-		float ug2;
+		float k;
 		if (ang0<1f) {
-			ug2=ang0;
-			p2=new Vector2(20.0f*ug2,30.0f);
+			k=ang0;
+			p2=new Vector2(20.0f*k,30.0f);
 		} else if (ang0<2f) {
-			ug2=2f-ang0;
-			p2=new Vector2(20.0f,30.0f*ug2);
+			k=2f-ang0;
+			p2=new Vector2(20.0f,30.0f*k);
 		} else if (ang0<3f) {
-			ug2=3f-ang0;
-			p2=new Vector2(20.0f*ug2,0.0f);
+			k=3f-ang0;
+			p2=new Vector2(20.0f*k,0.0f);
 		} else {
-			ug2=ang0-3f;
-			p2=new Vector2(0.0f,30f*ug2);
+			k=ang0-3f;
+			p2=new Vector2(0.0f,30f*k);
 		}
-		Vector2 vv3;
-		vv3=p2-new Vector2(10f,15f);
-		float angg=Mathf.Atan2(vv3.y,vv3.x);
-		edl.apos=vv3;
+		Vector2 dv;
+		dv=p2-new Vector2(10f,15f);
+		float angg=Mathf.Atan2(dv.y,dv.x);
+		edl.apos=dv;
 		edl.transform.eulerAngles=new Vector3(0f,0f,angg*180f/Mathf.PI);
 
 		return edl;
@@ -96,9 +96,9 @@ public class elcity_death_light : MonoBehaviour {
 
 		Vector2 pp0;
 		pp0=camcontrol.gcam.transform.position;
-		float ugg=camcontrol.r_cscl;
-		Vector2 pp1=pp0+apos*ugg;
+		float csc=camcontrol.r_cscl;
+		Vector2 pp1=pp0+apos*csc;
 		transform.position=new Vector3(pp1.x,pp1.y,-5f);
-		transform.localScale=new Vector3(ugg,ugg,1f);
+		transform.localScale=new Vector3(csc,csc,1f);
 	}
 }

@@ -44,12 +44,12 @@ public class fps_show : MonoBehaviour {
 		Vector2 pp0=control.w.mcam.position;
 		transform.position=(Vector3)pp0+fpsp;
 		frames++;
-		float uyt2=Time.realtimeSinceStartup;
-		if (uyt2>lastInterval+updateInterval) {
-			float fps=(frames+0)/(uyt2-(float)lastInterval);
+		float now=Time.realtimeSinceStartup;
+		if (now>lastInterval+updateInterval) {
+			float fps=(frames+0)/(now-(float)lastInterval);
 			ml.SetText(""+Mathf.Round(fps)+" fps");
 			frames=0;
-			lastInterval=uyt2;
+			lastInterval=now;
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class AtlasData
 
     public static AtlasData LoadAtlasInfo(string resourcePath)
     {
-        AtlasData newAtlasInfo = null;
+        AtlasData newAtlasData = null;
         XmlSerializer serializer = new XmlSerializer(typeof(AtlasInfo));
        
         try
@@ -20,17 +20,17 @@ public class AtlasData
             byte[] fileContents = tmpAsset.bytes;
             Stream reader = new MemoryStream(fileContents);
 
-            newAtlasInfo = new AtlasData();
-            newAtlasInfo.atlasPath = resourcePath;
-            newAtlasInfo.atlasXmlData = (AtlasInfo)serializer.Deserialize(reader);
+            newAtlasData = new AtlasData();
+            newAtlasData.atlasPath = resourcePath;
+            newAtlasData.atlasXmlData = (AtlasInfo)serializer.Deserialize(reader);
             reader.Dispose();
         }
         catch (System.Exception e)
         {
             Debug.LogError("Load atlas error! " + e.ToString());
-            newAtlasInfo = null;
+            newAtlasData = null;
         }
-        return newAtlasInfo;
+        return newAtlasData;
     }
     public AtlasData()
     {

@@ -191,7 +191,7 @@ public class LevelData
     
     public static LevelData LoadLevelInfo(string resourcePath)
     {
-        LevelData newLevelInfo = null;
+        LevelData newLevelData = null;
         try
         {
             TextAsset tmpAsset = Resources.Load(resourcePath, typeof(TextAsset)) as TextAsset;
@@ -200,17 +200,17 @@ public class LevelData
                 byte[] fileContents = tmpAsset.bytes;
                 XmlSerializer serializer = new XmlSerializer(typeof(LevelInfo));
                 Stream reader = new MemoryStream(fileContents);
-                newLevelInfo = new LevelData();
-                newLevelInfo.levelPath = resourcePath;
-                newLevelInfo.levelXmlData = (LevelInfo) serializer.Deserialize(reader);
+                newLevelData = new LevelData();
+                newLevelData.levelPath = resourcePath;
+                newLevelData.levelXmlData = (LevelInfo) serializer.Deserialize(reader);
                 reader.Dispose();
             }
         }
         catch (Exception e)
         {
             Debug.LogError("Load level error! " + e.ToString());
-            newLevelInfo = null;
+            newLevelData = null;
         }
-        return newLevelInfo;
+        return newLevelData;
     } 
 }
